@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using It.Garvanex.Db.Model.View.Elements;
+
+namespace It.Garvanex.Db.Model.Domain.Dao
+{
+    public interface IElementsDao
+    {
+        IElementGroup LoadAll(IElementGroup group);
+        IElement LoadAll(IElement att);
+
+        /// <summary>
+        /// Returns the child groups of the given group in the hierarchy.
+        /// </summary>
+        List<IElementGroup> ElementGroups(IElementGroup group);
+        List<IElement> Elements(IElementGroup grp);
+
+        IElementGroup Save(IElementGroup group);
+        IElement Save(IElement att);
+
+        /// <summary>
+        /// Returns an int, for example the number of affected rows.
+        /// </summary>
+        int DeleteElement(IElement att);
+        int DeleteGroup(IElementGroup att);
+     }
+}

@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using It.Garvanex.Database.Manager;
+using System.Data.SqlClient;
+using It.Garvanex.Helper.Dao.Sql;
+using System.Data.SqlTypes;
+using Intranet.Model;
+using It.Garvanex.Console;
+
+namespace Intranet.Model.Domain.Dao.Const
+{
+    /// <summary>
+    /// Questa classe ha l'unico scopo di mappare le costanti relative la tabella "Documenti Tipo" del DB.
+    /// </summary>
+    public class DbDocumentType
+    {
+        /// <summary>
+        /// The enum values must match the ids used in the getAll lists below, 122 to 128.
+        /// </summary>
+        public enum PressAndCoModules {
+            RassegnaStampaTecnicaPAL = 122,
+            RassegnaStampaLocale = 123,
+            Redazionali = 124,
+            RiferimentiNormativi = 125,
+            Finanziamenti = 126,
+            Formazione = 127,
+            SegnalazioniNormative = 128
+        };
+        #region costruttore
+        public DbDocumentType()
+        {
+        }
+        #endregion
+
+        /// <summary>
+        /// Returns both press types, 122 and 123, so filtering by it covers the PAL and local press
+        /// together.
+        /// </summary>
+        public static List<decimal> getAllPressType() {
+            List<decimal> types=new List<decimal>();
+            // The same 122 and 123 values are repeated in each list; changing the enum alone will
+            // not update them.
+            types.Add(new decimal(122));//e1-Pubblica Amministrazione Locale
+            types.Add(new decimal(123));//e2-Locale
+            return types;
+        }
+
+        public static List<decimal> getAllPALPressType() {
+            List<decimal> types = new List<decimal>();
+            types.Add(new decimal(122));//e1-Pubblica Amministrazione Locale
+            return types;
+        }
+
+        public static List<decimal> getAllLocalPressType() {
+            List<decimal> types = new List<decimal>();
+            types.Add(new decimal(123));//e2-Locale
+            return types;
+        }
+
+        /// <summary>
+        /// Each call builds a new list, so callers can change the result without affecting other
+        /// callers.
+        /// </summary>
+        public static List<decimal> getAllNewsType() {
+            List<decimal> types = new List<decimal>();
+            types.Add(new decimal(124));
+            return types;
+        }
+
+        public static List<decimal> getAllNormativeReferencesType() {
+            List<decimal> types = new List<decimal>();
+            types.Add(new decimal(125));
+            return types;
+        }
+
+        public static List<decimal> getAllFundingOpportunitiesType() {
+            List<decimal> types = new List<decimal>();
+            types.Add(new decimal(126));
+            return types;
+        }
+
+        public static List<decimal> getAllCoursesType() {
+            List<decimal> types = new List<decimal>();
+            types.Add(new decimal(127));
+            return types;
+        }
+
+        public static List<decimal> getAllReportingRegulationsType() {
+            List<decimal> types = new List<decimal>();
+            types.Add(new decimal(128));
+            return types;
+        }
+
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using Intranet.Model.Domain.Commons;
+using Intranet.Model.View.Commons;
+using Intranet.Configuration.DAO;
+using Intranet.Model.Domain.Fonti;
+using Intranet.Model.Domain.Auth;
+using Intranet.Common.DAO;
+
+namespace Intranet.Model.Domain.Dao
+{
+    /// <summary>
+    /// Source lookups. The decimal overload filters by type id, and the String overload returns
+    /// full Fonte objects.
+    /// </summary>
+    public interface ISourcesDao
+    {
+        List<IdDeno> List();
+        List<IdDeno> List(decimal idType);
+        List<Fonte> List(String Denominazione);
+    }
+}

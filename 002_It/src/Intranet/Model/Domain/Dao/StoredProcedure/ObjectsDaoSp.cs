@@ -1,0 +1,89 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using Intranet.Model.Domain.Documenti;
+using Intranet.Model.Domain.Objects;
+using It.Garvanex.Db.Model.Domain.Dao;
+using Object = Intranet.Model.Domain.Objects.Object;
+
+ namespace Intranet.Model.Domain.Dao.StoredProcedure
+{
+    /// <summary>
+    /// Data access for stored items linked to documents, run through SQL Server stored procedures
+    /// on the connection supplied by the base class.
+    /// </summary>
+    public class ObjectsDaoSp : BaseDaoSp, IObjectsDao
+    {
+        public ObjectsDaoSp(IConnectionManager<SqlConnection, SqlTransaction> db)
+            : base(db)
+        {
+
+        }
+
+        public ObjectsDaoSp(IConnectionReaper db)
+            : base(db)
+        {
+
+        }
+
+        /// <summary>
+        /// Links the item to a document and writes its fields. The scalar returned by the procedure
+        /// becomes the item's Id, and the same Object instance is changed and returned. The cast
+        /// throws if the procedure returns no row, a NULL or a non-decimal value.
+        /// </summary>
+        public Object Save(DocumentoObject dObj)
+        {
+            Object obj = dObj.IdObject;
+            SqlCommand cmd = new SqlCommand("SP_DOC_Documenti_X_Objects_REG", Db.getConnection(), Db.getTransaction());
+            cmd.Transaction = Db.getTransaction();
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@Id_Object", SqlDbType.Decimal);
+            cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
+            cmd.Parameters.Add("@Title", SqlDbType.NVarChar);
+            cmd.Parameters.Add("@Abstract", SqlDbType.NVarChar);
+            cmd.Parameters.Add("@Id_Type", SqlDbType.Decimal);
+            cmd.Parameters.Add("@Search_Keys", SqlDbType.NVarChar);
+            cmd.Parameters.Add("@Id_Relazione", SqlDbType.Decimal);
+            cmd.Parameters.Add("@Importanza", SqlDbType.NVarChar);
+
+            cmd.Parameters["@Id_Documento"].Value = dObj.IdDocumento;
+            cmd.Parameters["@Id_Object"].Value = obj.Id;
+            // Optional fields go out as DBNull. An SqlParameter whose Value is null is treated as
+            // not supplied, not as a SQL NULL.
+            cmd.Parameters["@Title"].Value = obj.Title ?? (object) DBNull.Value;
+            cmd.Parameters["@Abstract"].Value = obj.Abstract ?? (object) DBNull.Value;
+            cmd.Parameters["@Id_Type"].Value = obj.Type ?? (object) DBNull.Value;
+            cmd.Parameters["@Search_Keys"].Value = obj.SearchKeys ?? (object) DBNull.Value;
+            cmd.Parameters["@Id_Relazione"].Value = dObj.IdRelazione;
+            cmd.Parameters["@Importanza"].Value = dObj.Importanza;
+            obj.Id = (decimal)cmd.ExecuteScalar();
+            return obj;
+        }
+
+        /// <summary>
+        /// Fills the given Text from the first row for its IdObject and returns the same instance.
+        /// If there is no row, the text comes back unchanged. No transaction is passed, so this
+        /// read runs outside any open one.
+        /// </summary>
+        public Text LoadText(Text text)
+        {
+            SqlCommand cmd = new SqlCommand("SP_DOC_Object_X_Text_VIS", Db.getConnection());
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@Id_Object", SqlDbType.Decimal);
+
+            cmd.Parameters["@Id_Object"].Value = text.IdObject;
+            SqlDataReader reader = cmd.ExecuteReader();
+            if (reader.Read())
+            {
+                // Database NULLs become null strings.
+                text.TextPlain = reader["Text"] != DBNull.Value ? reader["Text"].ToString() : null;
+                text.TextCodified = reader["Text_Codified"] != DBNull.Value ? reader["Text_Codified"].ToString() : null;
+                text.Code = reader["Code"] != DBNull.Value ? reader["Code"].ToString() : null;
+            }
+            // The reader must be closed before the connection runs another command, unless
+            // multiple active result sets are enabled.
+            reader.Close();
+            return text;
+        }
+    }
+}

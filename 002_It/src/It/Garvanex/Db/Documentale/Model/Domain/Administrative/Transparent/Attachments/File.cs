@@ -1,0 +1,72 @@
+using System;
+using It.Garvanex.Db.Model.View.Attachments;
+
+namespace It.Garvanex.Db.Documentale.Model.Domain.Administrative.Transparent.Attachments
+{
+    /// <summary>
+    /// File di un Allegato di un Atto di done.
+    /// </summary>
+    [Serializable]
+    public class File : IAttachmentFile, IEquatable<IAttachmentFile>, IEquatable<File>
+    {
+        /// <summary>
+        /// Identificativo del File.
+        /// </summary>
+        public virtual decimal? Id { get; set; }
+        /// <summary>
+        /// Allegato del File.
+        /// </summary>
+        public virtual Attachment Attachment { get; set; }
+        /// <summary>
+        /// Identificativo dell'Allegato del File.
+        /// </summary>
+        public virtual decimal? IdAttachment { get { return Attachment.Id; } set { Attachment.Id = value; } }
+        /// <summary>
+        /// Origine del File.
+        /// </summary>
+        public virtual string Source { get; set; }
+        /// <summary>
+        /// Stato del File.
+        /// </summary>
+        public virtual AttachmentStatus Status { get; set; }
+
+        /// <summary>
+        /// Costruttore del Model del File.
+        /// </summary>
+        public File()
+        {
+            Id = null;
+            // IdAttachment reads and writes Attachment.Id, so Attachment must be non-null. A new
+            // File also builds an Attachment and its Group.
+            Attachment = new Attachment();
+            Source = null;
+            Status = 0;
+        }
+
+        /// <summary>
+        /// Override Equals per comparazioni su File.
+        /// </summary>
+        public virtual bool Equals(File other)
+        {
+            // A File without an Id equals nothing, not even itself. Two files are equal only when
+            // both carry the same Id, such as 12 and 12, whatever their Source is.
+            return Id.HasValue && Id == other.Id;
+        }
+        /// <summary>
+        /// Implementazione IEquatable per comparazioni su File.
+        /// </summary>
+        public virtual bool Equals(IAttachmentFile other)
+        {
+            return Id.HasValue && Id == other.Id;
+        }
+        /// <summary>
+        /// Override Equals
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            // Only File instances of this namespace compare. Any other object, including a
+            // Measures File with the same Id, gives false.
+            return (obj is File) && Equals((File)obj);
+        }
+    }
+}

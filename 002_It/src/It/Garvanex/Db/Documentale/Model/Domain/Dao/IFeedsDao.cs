@@ -1,0 +1,15 @@
+using Intranet.Model.Domain.Auth;
+using It.Garvanex.Db.Documentale.Model.Domain.Msg;
+
+
+namespace It.Garvanex.Db.Documentale.Model.Domain.Dao
+{
+    /// <summary>
+    /// One feed per resource, saved and read back as a decimal outcome.
+    /// </summary>
+    public interface IFeedsDao
+    {
+        Feed Get(Resource res);
+        decimal Save(Feed feed);
+    }
+}
