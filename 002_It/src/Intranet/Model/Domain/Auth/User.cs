@@ -1,6 +1,3 @@
-using It.Garvanex.Console;
-using Intranet.Model.Utils;
-using Intranet.Model.View.Settings;
 using System;
 using System.Collections.Generic;
 

@@ -1,19 +1,12 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using Intranet.Configuration.DAO;
 using Intranet.Model.Domain.ZoneGeografiche;
 using Intranet.Model.Domain.Contesti;
 using Intranet.Model.Domain.Dao;
 using Intranet.Model.Domain.Auth;
 using Intranet.Model.Domain.Documenti;
-using Intranet.Model.Domain.Commons;
-using Intranet.Common.DAO;
 using Intranet.Model.View.Commons;
-using It.Garvanex.UnivWS.Model.View.CodiciCategoria;
 using Intranet.Model.Domain.Categorie;
-using It.Garvanex.UnivWS.Model.View.EntiPubblici;
-using It.Garvanex.UnivWS.Model.View.EntiPrivati;
-using It.Garvanex.UnivWS.Model.View.Zone;
 
 namespace Intranet.Model.Domain.Dao
 {

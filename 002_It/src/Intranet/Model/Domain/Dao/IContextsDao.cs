@@ -1,11 +1,8 @@
 using System;
 
-using Intranet.Configuration.DAO;
 using Intranet.Model.Domain.ZoneGeografiche;
 using Intranet.Model.Domain.Contesti;
 using Intranet.Model.Domain.Documenti;
-using Intranet.Model.Domain.Commons;
-using Intranet.Common.DAO;
 using System.Data.SqlClient;
 
 

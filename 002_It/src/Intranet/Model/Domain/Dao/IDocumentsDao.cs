@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using Intranet.Configuration.DAO;
 using Intranet.Model.Domain.Fonti;
-using Intranet.Model.Domain.Commons;
 using Intranet.Model.Domain.ZoneGeografiche;
 using Intranet.Model.Domain.Documenti;
-using Intranet.Common.DAO;
 using Intranet.Model.Domain.Categorie;
 using Intranet.Model.View.PressAndCo;
 

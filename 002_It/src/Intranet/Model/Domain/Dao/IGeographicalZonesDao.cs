@@ -1,17 +1,11 @@
 using System.Collections.Generic;
 
 using System.Data.SqlClient;
-using Intranet.Configuration.DAO;
 using Intranet.Model.Domain.ZoneGeografiche;
 using Intranet.Model.Domain.Dao;
 using Intranet.Model.Domain.Contesti;
 using Intranet.Model.View.Commons;
-using Intranet.Common.DAO;
 using Intranet.Model.Domain.Auth;
-using It.Garvanex.UnivWS.Model.View.Zone;
-using It.Garvanex.UnivWS.Model.View.EntiPubblici;
-using It.Garvanex.UnivWS.Model.View.EntiPrivati;
-using It.Garvanex.UnivWS.Model.View.CodiciCategoria;
 
 namespace Intranet.Model.Domain.Dao
 {

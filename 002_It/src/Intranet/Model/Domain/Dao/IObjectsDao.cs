@@ -1,9 +1,7 @@
 using System;
-using Intranet.Configuration.DAO;
 using Intranet.Model.Domain.Objects;
 using Intranet.Model.Domain.ZoneGeografiche;
 using Intranet.Model.Domain.Documenti;
-using Intranet.Common.DAO;
 using System.Data.SqlClient;
 using Object = Intranet.Model.Domain.Objects.Object;
 

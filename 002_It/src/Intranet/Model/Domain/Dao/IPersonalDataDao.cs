@@ -1,8 +1,6 @@
 using System.Data.SqlClient;
-using Intranet.Configuration.DAO;
 using Intranet.Model.Domain.Auth;
 using Intranet.Model.Domain.Dao;
-using Intranet.Common.DAO;
 
 namespace Intranet.Model.Domain.Dao
 {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Intranet.Model.Domain.ZoneGeografiche;
 using Intranet.Model.Domain.Categorie;
-using Intranet.Configuration.DAO;
 using Intranet.Model.Domain.Auth;
 using Intranet.Model.Domain.Auth.Authorizations.Qualifications;
-using Intranet.Common.DAO;
 
 namespace Intranet.Model.Domain.Dao
 {

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using Intranet.Configuration.DAO;
 using Intranet.Model.Domain.Dao;
-using Intranet.Common.DAO;
 using Intranet.Model.Domain.Auth;
 using Intranet.Model.Domain.ZoneGeografiche;
-using Intranet.Model.Domain.Commons;
 using It.Garvanex.Db.Documentale.Model.Domain.Auth;
 
 namespace Intranet.Model.Domain.Dao

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Intranet.Model.Domain.Commons;
 using Intranet.Model.View.Commons;
-using Intranet.Configuration.DAO;
 using Intranet.Model.Domain.Fonti;
 using Intranet.Model.Domain.Auth;
-using Intranet.Common.DAO;
 
 namespace Intranet.Model.Domain.Dao
 {

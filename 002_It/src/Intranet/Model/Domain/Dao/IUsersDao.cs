@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using System.Data.SqlClient;
-using Intranet.Configuration.DAO;
 using Intranet.Model.Domain.Dao;
-using Intranet.Common.DAO;
 using Intranet.Model.Domain.Auth;
 using Intranet.Model.Domain.Fonti;
 using Intranet.Model.Domain.ZoneGeografiche;

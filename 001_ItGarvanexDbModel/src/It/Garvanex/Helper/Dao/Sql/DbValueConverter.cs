@@ -7,7 +7,7 @@ namespace It.Garvanex.Helper.Dao.Sql
     /// Classe per la conversione dei valori da utilizzare
     /// in combinazione con i parametri del database
     /// </summary>
-    public class DbValueConverter
+    public static class DbValueConverter
     {
         /// <summary>
         /// Converte una stringa in un valore di tipo valido utilizzabile come parametro
@@ -225,7 +225,7 @@ namespace It.Garvanex.Helper.Dao.Sql
         /// <summary>
         /// converte un campo dbnull nel corrispondente decimal
         /// </summary>
-        public static decimal getDbValueToDecimal(System.Data.Common.DbDataReader reader, String fieldname)
+        public static decimal getDbValueToDecimal(this System.Data.Common.DbDataReader reader, String fieldname)
         {
             // Parsing goes through ToString and the current culture; with a comma decimal
             // separator, "1,5" reads as 1.5.
@@ -243,7 +243,7 @@ namespace It.Garvanex.Helper.Dao.Sql
         /// <summary>
         /// converte un campo dbnull nel corrispondente string
         /// </summary>
-        public static string getDbValueToString(System.Data.Common.DbDataReader reader, String fieldname)
+        public static string getDbValueToString(this System.Data.Common.DbDataReader reader, String fieldname)
         {            
             // NULL is returned as null rather than as an empty string.
             return reader[fieldname] != DBNull.Value ? reader[fieldname].ToString() : null;

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using It.Garvanex.Database.Manager;
 using System.Data.SqlClient;
 using It.Garvanex.Helper.Dao.Sql;
 using System.Data.SqlTypes;
 using Intranet.Model;
-using It.Garvanex.Console;
 
 namespace Intranet.Model.Domain.Dao.Const
 {

@@ -2,12 +2,10 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using Intranet.Model.Domain.Categorie;
-using It.Garvanex.Database.Manager;
 using System.Collections.Generic;
 using Intranet.Model.View.Commons;
 using Intranet.Model.Domain.Auth;
 using It.Garvanex.Helper.Dao.Sql;
-using It.Garvanex.Console;
 
 namespace Intranet.Model.Domain.Dao.StoredProcedure {
     /// <summary>Dao per le categorie realizzato tramite Stored Procedure.</summary>

@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Intranet.Model.Domain.Auth;
 using Intranet.Model.Domain.Contesti;
-using It.Garvanex.Database.Manager;
 using Intranet.Model.Domain.Documenti;
 using It.Garvanex.Helper.Dao.Sql;
 

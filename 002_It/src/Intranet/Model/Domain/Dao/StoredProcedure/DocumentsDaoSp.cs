@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using It.Garvanex.Db.Model.Domain.Dao;
 using System.Data.SqlClient;
 using System.Data;
-using Intranet.Model.View.Security;
-using Intranet.Model.View.Fonti;
 using Intranet.Model.View.Objects;
 using Intranet.Model.Domain.Fonti;
 using Intranet.Model.Domain.ZoneGeografiche;
@@ -325,9 +323,8 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
             cmd.Parameters.Add("@CF_Autore", SqlDbType.NVarChar);
-            // A null document id or author code is sent as NULL. Whether that is accepted is up to
-            // the procedure.
-            cmd.Parameters["@Id_Documento"].Value = da.IdDocumento ?? (object)DBNull.Value;
+            // A null author code is sent as NULL. Whether that is accepted is up to the procedure.
+            cmd.Parameters["@Id_Documento"].Value = da.IdDocumento;
             cmd.Parameters["@CF_Autore"].Value = da.CfAutore ?? (object)DBNull.Value;
             cmd.ExecuteNonQuery();
             return da;
@@ -385,6 +382,173 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             }
             reader.Close();
             return cats;
+        }
+
+        /// <summary>
+        /// Loads the document row with its source; contexts and objects come from their own loads.
+        /// Returns null when no row is found.
+        /// </summary>
+        public Documenti.Documento Load(decimal id)
+        {
+            Documenti.Documento doc = null;
+            SqlCommand cmd = new SqlCommand("SP_DOC_Documenti_VIS", Db.getConnection());
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
+            cmd.Parameters["@Id_Documento"].Value = id;
+            SqlDataReader reader = cmd.ExecuteReader();
+            if (reader.Read())
+            {
+                doc = new Documenti.Documento()
+                {
+                    Id = reader["Id"] as decimal? ?? 0,
+                    DataCreazione = reader["Data_Creazione"] != DBNull.Value ? DateTime.Parse(reader["Data_Creazione"].ToString()) : DateTime.MinValue,
+                    DataModifica = reader["Data_Modifica"] != DBNull.Value ? DateTime.Parse(reader["Data_Modifica"].ToString()) : DateTime.MinValue,
+                    IdStato = new Documenti.DocumentoStato() { Id = reader["Id_Stato"] as decimal? ?? 0 },
+                    IdTipologia = new Documenti.DocumentoTipologia() { Id = reader["Id_Tipologia"] as decimal? ?? 0 },
+                    IdResource = new Auth.Resource() { Id = reader["Id_Resource"] as decimal? ?? 0 },
+                    Provenienza = ReadSource(reader, id)
+                };
+            }
+            reader.Close();
+            return doc;
+        }
+
+        /// <summary>
+        /// Registers the document (insert when Id is 0, else update) with its source, inside the
+        /// current transaction, and returns it with the id the procedure gives back.
+        /// </summary>
+        public Documenti.Documento Save(Documenti.Documento doc)
+        {
+            SqlCommand cmd = new SqlCommand("SP_DOC_PressAndCo_REG", Db.getConnection(), Db.getTransaction());
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
+            cmd.Parameters.Add("@Id_Stato", SqlDbType.Decimal);
+            cmd.Parameters.Add("@Id_Resource", SqlDbType.Decimal);
+            cmd.Parameters.Add("@Id_Tipologia", SqlDbType.Decimal);
+            cmd.Parameters["@Id_Documento"].Value = doc.Id;
+            cmd.Parameters["@Id_Stato"].Value = doc.IdStato.Id;
+            cmd.Parameters["@Id_Resource"].Value = doc.IdResource.Id;
+            cmd.Parameters["@Id_Tipologia"].Value = doc.IdTipologia.Id;
+            AddSourceParameters(cmd, doc.Provenienza);
+            doc.Id = (decimal)cmd.ExecuteScalar();
+            return doc;
+        }
+
+        /// <summary>
+        /// Reads the source of the document; null when the document does not exist.
+        /// </summary>
+        public Provenienza LoadDocumentSource(Documenti.Documento doc)
+        {
+            Provenienza src = null;
+            SqlCommand cmd = new SqlCommand("SP_DOC_Documenti_X_Fonti_VIS", Db.getConnection());
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
+            cmd.Parameters["@Id_Documento"].Value = doc.Id;
+            SqlDataReader reader = cmd.ExecuteReader();
+            if (reader.Read())
+                src = ReadSource(reader, doc.Id);
+            reader.Close();
+            return src;
+        }
+
+        /// <summary>
+        /// Writes the source of the document docSrc.IdDocumento inside the current transaction.
+        /// </summary>
+        public Provenienza SaveDocumentSource(Provenienza docSrc)
+        {
+            SqlCommand cmd = new SqlCommand("SP_DOC_Documenti_X_Fonti_REG", Db.getConnection(), Db.getTransaction());
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
+            cmd.Parameters["@Id_Documento"].Value = docSrc.IdDocumento;
+            AddSourceParameters(cmd, docSrc);
+            cmd.ExecuteNonQuery();
+            return docSrc;
+        }
+
+        /// <summary>
+        /// Lists the publishing contexts of the document, as SaveContextsOfDocument writes them.
+        /// </summary>
+        public List<Documenti.DocumentoContesto> LoadContextsOfDocument(Documenti.Documento doc)
+        {
+            List<Documenti.DocumentoContesto> conts = new List<Documenti.DocumentoContesto>();
+            SqlCommand cmd = new SqlCommand("SP_DOC_PressAndCo_X_Contesti_LIST", Db.getConnection());
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
+            cmd.Parameters["@Id_Documento"].Value = doc.Id;
+            SqlDataReader reader = cmd.ExecuteReader();
+            while (reader.Read())
+            {
+                conts.Add(new Documenti.DocumentoContesto()
+                {
+                    IdDocumento = doc.Id,
+                    IdContesto = reader["Id_Contesto"] as decimal? ?? 0,
+                    DataPubblicazioneInizio = reader["Data_Pubblicazione_Inizio"] != DBNull.Value ? DateTime.Parse(reader["Data_Pubblicazione_Inizio"].ToString()) : DateTime.MinValue,
+                    DataPubblicazioneFine = reader["Data_Pubblicazione_Fine"] != DBNull.Value ? DateTime.Parse(reader["Data_Pubblicazione_Fine"].ToString()) : DateTime.MinValue,
+                    Importanza = reader["Importanza"] != DBNull.Value ? reader["Importanza"].ToString() : null,
+                    Pubblicato = reader["Pubblicato"] as bool? ?? true
+                });
+            }
+            reader.Close();
+            return conts;
+        }
+
+        public List<Documenti.DocumentoCategoria> SaveCategoriesOfDocument(List<Documenti.DocumentoCategoria> docCat)
+        {
+            return new UnifiedView.PressAndCoDaoSp(Db).SaveCategoriesOfDocument(docCat);
+        }
+
+        public List<Documenti.DocumentoCategoria> DelCategoriesOfDocument(List<Documenti.DocumentoCategoria> docCat)
+        {
+            return new UnifiedView.PressAndCoDaoSp(Db).DelCategoriesOfDocument(docCat);
+        }
+
+        public List<Documenti.DocumentoZona> SaveZonesOfDocument(List<Documenti.DocumentoZona> docZon)
+        {
+            return new UnifiedView.PressAndCoDaoSp(Db).SaveZonesOfDocument(docZon);
+        }
+
+        public List<Documenti.DocumentoZona> DelZonesOfDocument(List<Documenti.DocumentoZona> docZon)
+        {
+            return new UnifiedView.PressAndCoDaoSp(Db).DelZonesOfDocument(docZon);
+        }
+
+        /// <summary>
+        /// Saves each object and its link to the document; each object gets the id the procedure
+        /// gives back.
+        /// </summary>
+        public List<Documenti.DocumentoObject> SaveObjectsInDocument(List<Documenti.DocumentoObject> docObj)
+        {
+            ObjectsDaoSp objects = new ObjectsDaoSp(Db);
+            foreach (Documenti.DocumentoObject dObj in docObj)
+                objects.Save(dObj);
+            return docObj;
+        }
+
+        private static void AddSourceParameters(SqlCommand cmd, Provenienza src)
+        {
+            cmd.Parameters.Add("@Id_Fonte", SqlDbType.Decimal);
+            cmd.Parameters.Add("@Autore", SqlDbType.NVarChar);
+            cmd.Parameters.Add("@Pagina", SqlDbType.Decimal);
+            cmd.Parameters.Add("@Data_Emissione", SqlDbType.SmallDateTime);
+            cmd.Parameters.Add("@Data_Termine", SqlDbType.SmallDateTime);
+            cmd.Parameters["@Id_Fonte"].Value = src.IdFonte;
+            cmd.Parameters["@Autore"].Value = src.Autore ?? (object)DBNull.Value;
+            cmd.Parameters["@Pagina"].Value = It.Garvanex.Helper.Dao.Sql.DbValueConverter.getDbValueFromInt(src.Pagina);
+            cmd.Parameters["@Data_Emissione"].Value = src.DataEmissione.Equals(DateTime.MinValue) ? DBNull.Value : (object)src.DataEmissione;
+            cmd.Parameters["@Data_Termine"].Value = src.DataTermine.Equals(DateTime.MinValue) ? DBNull.Value : (object)src.DataTermine;
+        }
+
+        private static Provenienza ReadSource(SqlDataReader reader, decimal idDocumento)
+        {
+            return new Provenienza()
+            {
+                IdDocumento = idDocumento,
+                IdFonte = reader["Id_Fonte"] as decimal? ?? 0,
+                Autore = reader["Autore"] != DBNull.Value ? reader["Autore"].ToString() : null,
+                Pagina = reader["Pagina"] != DBNull.Value ? int.Parse(reader["Pagina"].ToString()) : 0,
+                DataEmissione = reader["Data_Emissione"] != DBNull.Value ? DateTime.Parse(reader["Data_Emissione"].ToString()) : DateTime.MinValue,
+                DataTermine = reader["Data_Termine"] != DBNull.Value ? DateTime.Parse(reader["Data_Termine"].ToString()) : DateTime.MinValue
+            };
         }
 
         #endregion

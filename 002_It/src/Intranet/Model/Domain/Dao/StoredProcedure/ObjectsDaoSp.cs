@@ -52,7 +52,7 @@ using Object = Intranet.Model.Domain.Objects.Object;
             // not supplied, not as a SQL NULL.
             cmd.Parameters["@Title"].Value = obj.Title ?? (object) DBNull.Value;
             cmd.Parameters["@Abstract"].Value = obj.Abstract ?? (object) DBNull.Value;
-            cmd.Parameters["@Id_Type"].Value = obj.Type ?? (object) DBNull.Value;
+            cmd.Parameters["@Id_Type"].Value = obj.Type;
             cmd.Parameters["@Search_Keys"].Value = obj.SearchKeys ?? (object) DBNull.Value;
             cmd.Parameters["@Id_Relazione"].Value = dObj.IdRelazione;
             cmd.Parameters["@Importanza"].Value = dObj.Importanza;
@@ -83,6 +83,54 @@ using Object = Intranet.Model.Domain.Objects.Object;
             // The reader must be closed before the connection runs another command, unless
             // multiple active result sets are enabled.
             reader.Close();
+            return text;
+        }
+
+        /// <summary>
+        /// Reads one item by id; null when there is no row.
+        /// </summary>
+        public Object Load(decimal id)
+        {
+            Object obj = null;
+            SqlCommand cmd = new SqlCommand("SP_DOC_Objects_VIS", Db.getConnection());
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@Id_Object", SqlDbType.Decimal);
+            cmd.Parameters["@Id_Object"].Value = id;
+            SqlDataReader reader = cmd.ExecuteReader();
+            if (reader.Read())
+            {
+                obj = new Object()
+                {
+                    Id = reader["Id"] as decimal? ?? 0,
+                    Title = reader["Title"] != DBNull.Value ? reader["Title"].ToString() : null,
+                    Abstract = reader["Abstract"] != DBNull.Value ? reader["Abstract"].ToString() : null,
+                    DateCreated = reader["Date_Created"] != DBNull.Value ? DateTime.Parse(reader["Date_Created"].ToString()) : DateTime.MinValue,
+                    DateModified = reader["Date_Modified"] != DBNull.Value ? DateTime.Parse(reader["Date_Modified"].ToString()) : DateTime.MinValue,
+                    SearchKeys = reader["Search_Keys"] != DBNull.Value ? reader["Search_Keys"].ToString() : null,
+                    Type = reader["Id_Type"] as decimal? ?? 0
+                };
+            }
+            reader.Close();
+            return obj;
+        }
+
+        /// <summary>
+        /// Writes the text of the item text.IdObject inside the current transaction and returns the
+        /// same instance.
+        /// </summary>
+        public Text SaveText(Text text)
+        {
+            SqlCommand cmd = new SqlCommand("SP_DOC_Object_X_Text_REG", Db.getConnection(), Db.getTransaction());
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@Id_Object", SqlDbType.Decimal);
+            cmd.Parameters.Add("@Text", SqlDbType.NVarChar);
+            cmd.Parameters.Add("@Text_Codified", SqlDbType.NVarChar);
+            cmd.Parameters.Add("@Text_Code", SqlDbType.NVarChar);
+            cmd.Parameters["@Id_Object"].Value = text.IdObject;
+            cmd.Parameters["@Text"].Value = text.TextPlain ?? (object)DBNull.Value;
+            cmd.Parameters["@Text_Codified"].Value = text.TextCodified ?? (object)DBNull.Value;
+            cmd.Parameters["@Text_Code"].Value = text.Code ?? (object)DBNull.Value;
+            cmd.ExecuteNonQuery();
             return text;
         }
     }

@@ -2,7 +2,6 @@ using Intranet.Model.Domain.Auth;
 using Intranet.Model.Domain.Auth.Authorizations;
 using Intranet.Model.Domain.Auth.Authorizations.Qualifications;
 using Intranet.Model.Domain.Categorie;
-using Intranet.Model.Domain.Utilities.Query;
 using Intranet.Model.Domain.ZoneGeografiche;
 using It.Garvanex.Db.Model.Domain.Dao;
 using It.Garvanex.Helper.Dao.Sql;

@@ -63,5 +63,30 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 
           
         }
+
+        /// <summary>
+        /// Sources whose name contains Denominazione; a null name lists them all.
+        /// </summary>
+        public List<Fonte> List(String Denominazione)
+        {
+            var lista = new List<Fonte>();
+            SqlCommand com = new SqlCommand("SP_DOC_Fonti_X_Denominazione_LIST", Db.getConnection());
+            com.CommandType = CommandType.StoredProcedure;
+            com.Parameters.Add("@Denominazione", SqlDbType.NVarChar);
+            com.Parameters["@Denominazione"].Value = Denominazione ?? (object)DBNull.Value;
+            SqlDataReader dr = com.ExecuteReader();
+            while (dr.Read())
+            {
+                lista.Add(new Fonte()
+                {
+                    Id = decimal.Parse(dr["Id"].ToString()),
+                    Denominazione = dr["Denominazione"].ToString(),
+                    Descrizione = dr["Descrizione"] != DBNull.Value ? dr["Descrizione"].ToString() : null,
+                    WebSiteUrl = dr["Web_Site_Url"] != DBNull.Value ? dr["Web_Site_Url"].ToString() : null
+                });
+            }
+            dr.Close();
+            return lista;
+        }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using It.Garvanex.Db.Model.Domain.Dao;
-using Intranet.Model.Helper.Dao;
 using Intranet.Model.Domain.Auth;
 using System.Data.SqlClient;
 using System.Data;
@@ -588,7 +587,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                                      Comment = reader["Comment"].ToString(),
                                      DatiAnagrafici = new Anagrafica (DbValueConverter.getDbValueToString(reader,"Nome"),
                                                                 DbValueConverter.getDbValueToString(reader,"Cognome"),
-                                                                DbValueConverter.getDbValueToString(reader,"CF")),
+                                                                DbValueConverter.getDbValueToString(reader,"CF"), null, null),
                                      FailureAnswerAttempt = DbValueConverter.getDbValueToInt(reader,"Failed_Answer_Attempt"),
                                      FailureAnswerAttemptWindowStart = DbValueConverter.getDbValueToDateTime(reader,"Failed_Answer_Attempt_Window_Start"),
                                      FailurePasswordAttempt = DbValueConverter.getDbValueToInt(reader,"Failed_Password_Attempt"),

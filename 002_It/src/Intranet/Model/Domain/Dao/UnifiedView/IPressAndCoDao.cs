@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Intranet.Configuration.DAO;
 using Intranet.Model.View.Commons;
-using Intranet.Common.DAO;
 using Intranet.Model.Domain.Documenti;
 using Intranet.Model.Domain.ZoneGeografiche;
 using Intranet.Model.Domain.Categorie;

@@ -15,7 +15,6 @@ using Intranet.Model.Domain.ZoneGeografiche;
 
 using Intranet.Model.View.PressAndCo;
 using Intranet.Model.View.Commons;
-using Intranet.Model.Domain.Dao.PressAndCo;
 using Intranet.Model.Domain.Dao.UnifiedView;
 using Intranet.Model.Domain.Objects;
 

@@ -10,10 +10,6 @@ using System.Data.SqlClient;
 using It.Garvanex.Helper.Dao.Sql;
 using System.Data;
 using Intranet.Model.Domain.Auth;
-using It.Garvanex.Db.Documentale.Model.Domain.Administrative.Measures.RealDocuments;
-using It.Garvanex.Db.Model.Domain.Doc;
-using It.Garvanex.Db.Model.View.Doc;
-using It.Garvanex.Db.Documentale.Model.Domain.Searching.Models;
 using It.Garvanex.Db.Model.View.Attachments;
 
 namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
