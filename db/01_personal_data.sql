@@ -31,8 +31,8 @@ CREATE PROCEDURE SP_AUTHENTICATION_Anagrafiche_REG(
     IN Resource_Id DECIMAL(18,0))
 BEGIN
     IF EXISTS (SELECT 1 FROM Anagrafiche a WHERE a.CF = CF) THEN
-        -- Setting every column to itself would report 0 rows changed when nothing differs, so
-        -- the row count is taken from a statement that always touches the row.
+        -- The stand-in's MariaDB client counts matched rows, so this reports 1 even when
+        -- nothing differs.
         UPDATE Anagrafiche a
         SET a.Nome = Nome, a.Cognome = Cognome, a.Foto = Foto, a.Resource_Id = Resource_Id
         WHERE a.CF = CF;

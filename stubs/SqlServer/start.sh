@@ -78,15 +78,16 @@ SQL
 
 start_standin() {
     local proj="$HERE/SqlServerStandIn.csproj" out="$STATE/standin-bin"
+    # Stopped before the build (which rewrites its files) and started anew, so that it also
+    # forgets procedure metadata cached before db/ was reloaded.
+    stop_pid "$STATE/standin.pid"
     dotnet build "$proj" -c Release -o "$out" --nologo -v q -clp:ErrorsOnly >"$STATE/build.log" 2>&1 \
         || { cat "$STATE/build.log" >&2; exit 1; }
-    # Restarted on every start so that it forgets procedure metadata cached before the reload.
-    stop_pid "$STATE/standin.pid"
     SQLSERVER_STANDIN_PORT="$PORT" \
     SQLSERVER_STANDIN_MARIADB="${SQLSERVER_STANDIN_MARIADB:-Server=127.0.0.1;Port=$MPORT;User ID=$DB_USER;Password=$DB_PASS}" \
         nohup dotnet "$out/SqlServerStandIn.dll" >"$STATE/standin.log" 2>&1 </dev/null &
     echo $! >"$STATE/standin.pid"
-    if ! wait_port "$PORT" 30; then
+    if ! wait_port "$PORT" 30 || ! alive "$STATE/standin.pid"; then
         echo "the SQL Server stand-in did not start; see $STATE/standin.log" >&2
         tail -n 20 "$STATE/standin.log" >&2 || true
         exit 1
