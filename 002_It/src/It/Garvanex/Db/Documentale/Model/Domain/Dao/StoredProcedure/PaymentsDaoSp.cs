@@ -677,10 +677,12 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters.Add("@PivaCf", SqlDbType.NVarChar);
             cmd.Parameters.Add("@Type", SqlDbType.Int);
             cmd.Parameters.Add("@Filtro", SqlDbType.NVarChar);
+            cmd.Parameters.Add("@Tipo", SqlDbType.NVarChar);
 
             cmd.Parameters["@PivaCf"].Value = DbValueConverter.getDbValueFromString(demo.BeneficiarioPIvaCf);
             cmd.Parameters["@Type"].Value = DbValueConverter.getDbValueFromInt((int)demo.BeneficiarioTipo);
             cmd.Parameters["@Filtro"].Value = DbValueConverter.getDbValueFromString(demo.Note, true);
+            cmd.Parameters["@Tipo"].Value = DBNull.Value;
 
             SqlDataReader reader = cmd.ExecuteReader();
             Dictionary<string, string> list = new Dictionary<string, string>();
@@ -698,8 +700,8 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
         }
 
         /// <summary>
-        /// commaseparatedtype is never sent to the procedure, so this gives the same result as the
-        /// single-argument overload.
+        /// commaseparatedtype is a comma-separated list of payment types that narrows the
+        /// beneficiaries to those of payments of these types.
         /// </summary>
         public Dictionary<string, string> FindBeneficiary(Pay demo, string commaseparatedtype)
         {
@@ -709,10 +711,12 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters.Add("@PivaCf", SqlDbType.NVarChar);
             cmd.Parameters.Add("@Type", SqlDbType.Int);
             cmd.Parameters.Add("@Filtro", SqlDbType.NVarChar);
+            cmd.Parameters.Add("@Tipo", SqlDbType.NVarChar);
 
             cmd.Parameters["@PivaCf"].Value = DbValueConverter.getDbValueFromString(demo.BeneficiarioPIvaCf);
             cmd.Parameters["@Type"].Value = DbValueConverter.getDbValueFromInt((int)demo.BeneficiarioTipo);
             cmd.Parameters["@Filtro"].Value = DbValueConverter.getDbValueFromString(demo.Note, true);
+            cmd.Parameters["@Tipo"].Value = DbValueConverter.getDbValueFromString(commaseparatedtype);
 
             SqlDataReader reader = cmd.ExecuteReader();
             Dictionary<string, string> list = new Dictionary<string, string>();
