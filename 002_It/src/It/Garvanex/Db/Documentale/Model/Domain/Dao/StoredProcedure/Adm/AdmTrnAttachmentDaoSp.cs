@@ -322,7 +322,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm{
 
             reader.Close();
 
-            return file;
+            return loaded;
 
         }
 

@@ -92,10 +92,9 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff 
 
         public MemberWithRnmAndRle LoadWithRnmAndRle(Member demo)
         {
-            // The constructor always yields an object, so the null check below never fires; a
-            // missing member gives a wrapper built from a null Load result rather than null.
-            MemberWithRnmAndRle retMwrar = new MemberWithRnmAndRle(Load(demo));
-            if (retMwrar == null) return null;
+            Member loaded = Load(demo);
+            if (loaded == null) return null;
+            MemberWithRnmAndRle retMwrar = new MemberWithRnmAndRle(loaded);
             retMwrar.Roles = ListRoles(retMwrar);
             retMwrar.Renumerations = ListRenumeration(retMwrar);
             return retMwrar;
