@@ -276,7 +276,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             int count = 0;
             while (reader.Read())
             {
-                if (!reader.HasRows)
+                if (count == 0)
                 {
                     totalRecords = int.Parse(reader["RowNumber"].ToString());
                 }
@@ -326,7 +326,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             int count = 0;
             while (reader.Read())
             {
-                if (!reader.HasRows)
+                if (count == 0)
                 {
                     totalRecords = int.Parse(reader["RowNumber"].ToString());
                 }
