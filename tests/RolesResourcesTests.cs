@@ -281,7 +281,7 @@ namespace It.Tests
                 dao.AddPermission(Perm(b, other, res, 302));
                 dao.AddPermission(Perm(new User(), role, res, 301));                 // the role's own module
                 reaper.CommitTransaction();
-                var names = new[] { a.Username, b.Username };
+                var names = new[] { a.Username, b.Username }.OrderBy(n => n).ToArray();
 
                 Assert.Equal(names, dao.FindAndList(role, new User()).Select(u => u.Username).OrderBy(n => n));
                 Assert.Equal(b.Username, dao.FindAndList(role, b).Single().Username);
