@@ -72,6 +72,11 @@ namespace It.Tests
                 Assert.Equal(new DateTime(2021, 3, 4, 5, 6, 7), read.LastUsernameChange);
                 Assert.NotEqual(DateTime.MinValue, read.DateCreated);
 
+                // A username taken already is refused.
+                reaper.BeginTransaction();
+                Assert.Throws<System.Data.SqlClient.SqlException>(() => dao.Create(new User { Username = user.Username }));
+                reaper.RollBackTransaction();
+
                 reaper.BeginTransaction();
                 Assert.Equal(1, dao.Delete(user));
                 Assert.Equal(0, dao.Delete(user));
