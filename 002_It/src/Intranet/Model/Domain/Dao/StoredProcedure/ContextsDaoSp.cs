@@ -71,9 +71,8 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure {
         /// <param name="docContToSwitch">Documento attualmente all'importanza richiesta dal docCont</param>
         public void SwitchImportance(DocumentoContesto docCont, DocumentoContesto docContToSwitch) {
             try {
-                // No transaction is passed here, unlike SaveImportance, so the swap is not
-                // enlisted in Db's transaction.
-                SqlCommand Cmd = new SqlCommand("SP_DOC_Documenti_X_Contesti_Scambio_Importanza_REG", Db.getConnection());
+                // Like SaveImportance, the swap enlists in Db's current transaction.
+                SqlCommand Cmd = new SqlCommand("SP_DOC_Documenti_X_Contesti_Scambio_Importanza_REG", Db.getConnection(), Db.getTransaction());
                 Cmd.CommandType = CommandType.StoredProcedure;
                 Cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
                 Cmd.Parameters.Add("@Id_DocumentoScambio", SqlDbType.Decimal);

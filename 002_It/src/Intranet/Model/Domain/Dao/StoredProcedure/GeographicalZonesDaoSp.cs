@@ -214,15 +214,15 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 // Types 4 and 3 are expanded recursively with all = true, so a type 4 zone brings
                 // in its regions, their provinces and those provinces' unions.
                 if (item.Tipo == 4)
-                    listReg = ListRegionChild(item, true);
+                    listReg.AddRange(ListRegionChild(item, true));
                 else if (item.Tipo == 3)
-                    listProv = ListProvinceChild(item, true);
+                    listProv.AddRange(ListProvinceChild(item, true));
                 else if (item.Tipo == 2)
-                    listUnion = ListUnionChild(item);
+                    listUnion.AddRange(ListUnionChild(item));
                 else if (item.Tipo == 6)
-                    listAdm = ListAdministrativeElement(item);
+                    listAdm.AddRange(ListAdministrativeElement(item));
                 else if (item.Tipo == 7)
-                    listSoc = ListSocialCulturalElement(item);
+                    listSoc.AddRange(ListSocialCulturalElement(item));
             }
 
             // The children are appended only after the loop ends. Adding to list while the foreach

@@ -349,8 +349,8 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure.UnifiedView
                 cmd.CommandType = CommandType.StoredProcedure;
 
                 cmd.Parameters.Add("@Id_Tipologia", SqlDbType.Decimal);
-                cmd.Parameters.Add("@ZoneRisorsa", SqlDbType.Decimal);
-                cmd.Parameters.Add("@CategorieRisorsa", SqlDbType.Decimal);
+                cmd.Parameters.Add("@ZoneRisorsa", SqlDbType.NVarChar);
+                cmd.Parameters.Add("@CategorieRisorsa", SqlDbType.NVarChar);
 
                 // A zero tipologia means no filter and is sent as null.
                 cmd.Parameters["@Id_Tipologia"].Value = doc.IdTipologia.Id != 0 ? doc.IdTipologia.Id : (object)DBNull.Value;
