@@ -166,10 +166,13 @@ BEGIN
     WHERE d.Id = Id_Documento;
 END //
 
--- Adds an author (fiscal code) to a document; a NULL code is refused by the table.
+-- Adds an author (fiscal code) to a document, once; a NULL code is refused by the table.
 CREATE OR REPLACE PROCEDURE SP_DOC_Documenti_X_Autori_REG(IN Id_Documento DECIMAL(18,0), IN CF_Autore VARCHAR(16))
 BEGIN
-    INSERT IGNORE INTO Documenti_X_Autori (Id_Documento, CF_Autore) VALUES (Id_Documento, CF_Autore);
+    IF NOT EXISTS (SELECT 1 FROM Documenti_X_Autori a
+                   WHERE a.Id_Documento = Id_Documento AND a.CF_Autore = CF_Autore) THEN
+        INSERT INTO Documenti_X_Autori (Id_Documento, CF_Autore) VALUES (Id_Documento, CF_Autore);
+    END IF;
 END //
 
 -- ---------------------------------------------------------------- contexts of a document
