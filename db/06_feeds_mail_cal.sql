@@ -160,7 +160,7 @@ BEGIN
     SELECT CAST(w.Id AS DECIMAL(18,0)) AS Id, w.`User`, w.Resource, w.Email, w.Imap, w.Port,
            w.`SSL`, r.Name, r.Description
     FROM WebMail w
-    LEFT JOIN Resources r ON r.Resource_Id = w.Resource
+    LEFT JOIN Resources r ON r.Id = w.Resource
     WHERE (`User` IS NULL OR `User` = 0 OR w.`User` = `User`)
       AND (Resource IS NULL OR w.Resource = Resource)
     ORDER BY w.Email, w.Id;

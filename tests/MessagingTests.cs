@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using Intranet.Model.Domain.Auth;
+using Intranet.Model.Domain.Dao.StoredProcedure;
 using It.Garvanex.Db.Documentale.Model.Domain.Agenda;
 using It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure;
 using It.Garvanex.Db.Documentale.Model.Domain.Msg;
@@ -131,15 +131,50 @@ namespace It.Tests
                 List<WebMail> onResource = dao.FindAndList(new WebMail { User = new User(), Resource = new Resource { Id = resource } });
                 Assert.Equal(new[] { made[0].Id, made[2].Id }, onResource.Select(w => w.Id));
 
+                // A user's account on no resource is found with a resource without id.
+                Assert.Equal(made[1].Id, dao.Get(new Resource(), new User { Id = user }).Id);
+
                 List<WebMail> byAddress = dao.FindAndList(new WebMail { User = new User(), Resource = new Resource(), Email = tag + "-tw" });
                 Assert.Equal(made[1].Id, byAddress.Single().Id);
 
-                // An account on a resource that has no row lists with no name.
-                List<WebMail> extended = dao.FindAndListExtendedToResource(new WebMail { User = new User { Id = user }, Resource = new Resource() });
-                Assert.Equal(new[] { made[0].Id, made[1].Id }, extended.Select(w => w.Id));
-                Assert.All(extended, w => Assert.Null(w.Resource.Name));
-                Assert.Equal(made[0].Id, dao.FindAndListExtendedToResource(new WebMail { User = new User(), Resource = new Resource { Id = resource } })
-                    .Single(w => w.User.Id == user).Id);
+            }
+            finally
+            {
+                foreach (WebMail wm in made.Where(w => w.Id.HasValue))
+                    MessagingIds.Write(reaper, () => dao.Delete(wm));
+                reaper.Close();
+            }
+        }
+        [Fact]
+        public void FindAndListExtendedToResourceAddsItsNameAndDescription()
+        {
+            IConnectionReaper reaper = TestDb.Open();
+            var dao = new WebMailDaoSp(reaper);
+            var made = new List<WebMail>();
+            try
+            {
+                // The resource is made as a caller would, through the users area's DAO (it has no
+                // delete, so the resource of its own name stays behind).
+                var resources = new ResourcesDaoSp(reaper);
+                string name = TestDb.Unique("res");
+                MessagingIds.Write(reaper, () => resources.Save(new Resource { Name = name, Description = "desc " + name }));
+                decimal? resource = resources.List(new Resource { Name = name }).Single().Id;
+
+                decimal user = MessagingIds.Unique();
+                made.Add(Mail(user, resource, name + "-a@example.org"));
+                made.Add(Mail(user, null, name + "-b@example.org"));
+                foreach (WebMail wm in made)
+                    wm.Id = MessagingIds.Write(reaper, () => dao.SaveOrUpdate(wm));
+
+                List<WebMail> mine = dao.FindAndListExtendedToResource(new WebMail { User = new User { Id = user }, Resource = new Resource() });
+                Assert.Equal(new[] { made[0].Id, made[1].Id }, mine.Select(w => w.Id));
+                WebMail onResource = mine.Single(w => w.Id == made[0].Id);
+                Assert.Equal(new[] { name, "desc " + name }, new[] { onResource.Resource.Name, onResource.Resource.Description });
+                Assert.Null(mine.Single(w => w.Id == made[1].Id).Resource.Name);
+
+                // An unset user (id 0) means any user, as in FindAndList.
+                WebMail found = dao.FindAndListExtendedToResource(new WebMail { User = new User(), Resource = new Resource { Id = resource } }).Single();
+                Assert.Equal(new object[] { made[0].Id, user, name }, new object[] { found.Id, found.User.Id, found.Resource.Name });
             }
             finally
             {
