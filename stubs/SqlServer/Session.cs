@@ -286,7 +286,12 @@ sealed class Session(TcpClient client, string mariaDbSettings)
     }
 
     /// <summary>"dbo.Name", "[dbo].[Name]", "Db.dbo.Name" → "Name".</summary>
-    static string MariaDbName(string procedure) => procedure.Split('.')[^1].Trim('[', ']', ' ');
+    // MariaDB names are at most 64 characters; db/ creates longer SQL Server names cut to 64.
+    static string MariaDbName(string procedure)
+    {
+        var name = procedure.Split('.')[^1].Trim('[', ']', ' ');
+        return name.Length > 64 ? name[..64] : name;
+    }
 
     static int ErrorNumber(Exception e) => e is MySqlException { Number: > 0 } m ? m.Number : 50000;
 
