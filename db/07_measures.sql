@@ -28,7 +28,7 @@ CREATE OR REPLACE TABLE Adm_Msr (
     modified           DATETIME       NULL,
     emission           DATETIME       NULL,
     KEY IX_Adm_Msr_resource (resource)
-) DEFAULT CHARSET = utf8mb4;
+);
 
 CREATE OR REPLACE TABLE Adm_Msr_Attachment_Group (
     id       BIGINT         NOT NULL AUTO_INCREMENT PRIMARY KEY,
@@ -36,7 +36,7 @@ CREATE OR REPLACE TABLE Adm_Msr_Attachment_Group (
     type     INT            NULL,
     status   INT            NULL,
     KEY IX_Adm_Msr_Attachment_Group_measure (measure)
-) DEFAULT CHARSET = utf8mb4;
+);
 
 CREATE OR REPLACE TABLE Adm_Msr_Attachment (
     id          BIGINT         NOT NULL AUTO_INCREMENT PRIMARY KEY,
@@ -44,7 +44,7 @@ CREATE OR REPLACE TABLE Adm_Msr_Attachment (
     description TEXT           NULL,
     status      INT            NULL,
     KEY IX_Adm_Msr_Attachment_group (`group`)
-) DEFAULT CHARSET = utf8mb4;
+);
 
 CREATE OR REPLACE TABLE Adm_Msr_Attachment_File (
     id         BIGINT         NOT NULL AUTO_INCREMENT PRIMARY KEY,
@@ -52,7 +52,7 @@ CREATE OR REPLACE TABLE Adm_Msr_Attachment_File (
     source     TEXT           NULL,
     status     INT            NULL,
     KEY IX_Adm_Msr_Attachment_File_attachment (attachment)
-) DEFAULT CHARSET = utf8mb4;
+);
 
 -- Owners (responsibilities over measures) of a resource, and the measure types of each owner.
 CREATE OR REPLACE TABLE Adm_Msr_Owner (
@@ -64,7 +64,7 @@ CREATE OR REPLACE TABLE Adm_Msr_Owner (
     valid_from DATETIME       NULL,
     valid_to   DATETIME       NULL,
     KEY IX_Adm_Msr_Owner_resource (resource)
-) DEFAULT CHARSET = utf8mb4;
+);
 
 CREATE OR REPLACE TABLE Adm_Msr_Type (
     id         BIGINT         NOT NULL AUTO_INCREMENT PRIMARY KEY,
@@ -74,7 +74,7 @@ CREATE OR REPLACE TABLE Adm_Msr_Type (
     valid_from DATETIME       NULL,
     valid_to   DATETIME       NULL,
     KEY IX_Adm_Msr_Type_owner (owner)
-) DEFAULT CHARSET = utf8mb4;
+);
 
 -- Preferences of a resource for one measure model, and the default visibility of each
 -- attachment group type under that preference.
@@ -85,7 +85,7 @@ CREATE OR REPLACE TABLE Adm_Msr_Preferences (
     window_publication_from DATETIME       NULL,
     window_publication_to   DATETIME       NULL,
     KEY IX_Adm_Msr_Preferences_resource (resource)
-) DEFAULT CHARSET = utf8mb4;
+);
 
 CREATE OR REPLACE TABLE Adm_Msr_Preferences_Att_Grp (
     id                    BIGINT         NOT NULL AUTO_INCREMENT PRIMARY KEY,
@@ -93,7 +93,7 @@ CREATE OR REPLACE TABLE Adm_Msr_Preferences_Att_Grp (
     default_visibility    INT            NULL,
     attachment_group_type INT            NULL,
     KEY IX_Adm_Msr_Preferences_Att_Grp_preference (preference)
-) DEFAULT CHARSET = utf8mb4;
+);
 
 -- Which attachment group types (AttachmentType: 1 Summary, 2 DocumentsReference) each measure
 -- model (MeasureModels: 1 PoliticalUnit, 2 AdministrativeLeadersAndHeadsOfService) carries.
@@ -101,7 +101,7 @@ CREATE OR REPLACE TABLE Adm_Msr_Preferences_Att_Grp_To_Msr_Mdl (
     id                    BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
     measure_model         INT    NOT NULL,
     attachment_group_type INT    NOT NULL
-) DEFAULT CHARSET = utf8mb4;
+);
 
 INSERT INTO Adm_Msr_Preferences_Att_Grp_To_Msr_Mdl (id, measure_model, attachment_group_type)
 VALUES (1, 1, 1), (2, 1, 2), (3, 2, 1), (4, 2, 2);
