@@ -522,23 +522,4 @@ BEGIN
     ORDER BY d.Data_Emissione DESC, d.Id DESC;
 END //
 
--- ---------------------------------------------------------------- test support
--- The library reads URL and file objects but never writes them; the tests attach them to an
--- object through these procedures (SP_DOC_PressAndCo_DEL removes them with the object).
-
-CREATE OR REPLACE PROCEDURE TEST_DOC_Objects_X_URLs_INS(
-    IN Id_Object DECIMAL(18,0), IN Scheme VARCHAR(50), IN Scheme_specific_part VARCHAR(2000), IN URL VARCHAR(2000))
-BEGIN
-    INSERT INTO Objects_X_URLs (Id_Object, Scheme, Scheme_specific_part, URL)
-    VALUES (Id_Object, Scheme, Scheme_specific_part, URL);
-END //
-
-CREATE OR REPLACE PROCEDURE TEST_DOC_Objects_X_Files_INS(
-    IN Id_Object DECIMAL(18,0), IN Filename VARCHAR(500), IN Bytes DECIMAL(18,0),
-    IN Extension VARCHAR(20), IN Extension_Label VARCHAR(100))
-BEGIN
-    INSERT INTO Objects_X_Files (Id_Object, Filename, Bytes, Extension, Extension_Label)
-    VALUES (Id_Object, Filename, Bytes, Extension, Extension_Label);
-END //
-
 DELIMITER ;

@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Stand-in for SQL Server: starts a private MariaDB, loads db/*.sql into the database
+# Stand-in for SQL Server: starts a private MariaDB, loads db/*.sql (then tests/db/*.sql) into the database
 # Documentale, builds and starts the small TDS server (SqlServerStandIn) that hands the
 # library's stored-procedure calls on to MariaDB.
 #   bash stubs/SqlServer/start.sh [start]   start (or reload db/ and restart the stand-in)
@@ -70,7 +70,7 @@ DROP DATABASE IF EXISTS Documentale;
 CREATE DATABASE Documentale CHARACTER SET utf8mb4 COLLATE utf8mb4_unicode_ci;
 SQL
     local f
-    for f in "$ROOT"/db/*.sql; do
+    for f in "$ROOT"/db/*.sql "$ROOT"/tests/db/*.sql; do
         [ -e "$f" ] || continue
         sql Documentale <"$f" || { echo "loading $f failed" >&2; exit 1; }
     done
