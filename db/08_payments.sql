@@ -141,24 +141,8 @@ CREATE OR REPLACE PROCEDURE SP_Payments_LIST(
     IN Stato INT,
     IN Inserimento DATETIME)
 BEGIN
-    SELECT CAST(p.Id AS DECIMAL(18,0)) AS Id, p.Pubblicazione_Prefisso, p.Pubblicazione_Suffisso,
-        p.Tipo, p.Id_Risorsa, p.Id_Autore, p.Beneficiario_Tipo, p.Beneficiario_PIVA_CF,
-        p.Beneficiario_Ragione_Nome, p.Importo, p.Norma_Titolo, p.Ufficio_Procedimento,
-        p.Responsabile_Procedimento, p.Modalita_Assegnazione, p.Stato, p.Inserimento, p.Modifica,
-        p.Mandato, p.Impegno, p.Note, p.Note_Annullamento, p.Privacy
-    FROM Payments p
-    WHERE (Id_Risorsa IS NULL OR p.Id_Risorsa = Id_Risorsa)
-      AND (Beneficiario IS NULL OR p.Beneficiario_PIVA_CF LIKE CONCAT('%', Beneficiario, '%')
-           OR p.Beneficiario_Ragione_Nome LIKE CONCAT('%', Beneficiario, '%'))
-      AND (Importo IS NULL OR p.Importo = Importo)
-      AND (Norma_Titolo IS NULL OR p.Norma_Titolo LIKE CONCAT('%', Norma_Titolo, '%'))
-      AND (Responsabile_Procedimento IS NULL
-           OR p.Responsabile_Procedimento LIKE CONCAT('%', Responsabile_Procedimento, '%'))
-      AND (Modalita_Assegnazione IS NULL
-           OR p.Modalita_Assegnazione LIKE CONCAT('%', Modalita_Assegnazione, '%'))
-      AND (Stato IS NULL OR p.Stato = Stato)
-      AND (Inserimento IS NULL OR DATE(p.Inserimento) = DATE(Inserimento))
-    ORDER BY p.Inserimento DESC, p.Id DESC;
+    CALL SP_Payments_ByCommaSeparatedStatus_LIST(Id_Risorsa, Beneficiario, Importo, Norma_Titolo,
+        Responsabile_Procedimento, Modalita_Assegnazione, CAST(Stato AS CHAR), Inserimento);
 END //
 
 -- As SP_Payments_LIST, the state being a comma-separated list of states.

@@ -111,18 +111,7 @@ CREATE OR REPLACE PROCEDURE SP_Adm_Trn_Staff_ByCommaSeparatedStatus_LIST(
     IN surname TEXT,
     IN status TEXT)
 BEGIN
-    SELECT CAST(r.id AS DECIMAL(18,0)) AS idr, r.author, r.resource, r.type AS typer, r.status,
-           r.notes, r.notes_cancellation, r.created, r.modified,
-           CAST(m.id AS DECIMAL(18,0)) AS id, m.name, m.surname, m.fiscalcode, m.type
-    FROM Adm_Stf_Members m
-    JOIN Adm_Trn_Records r ON r.id = m.record
-    WHERE (id_author IS NULL OR r.author = id_author)
-      AND (id_resource IS NULL OR r.resource = id_resource)
-      AND (type IS NULL OR r.type = type)
-      AND (name IS NULL OR m.name LIKE CONCAT('%', name, '%'))
-      AND (surname IS NULL OR m.surname LIKE CONCAT('%', surname, '%'))
-      AND (status IS NULL OR FIND_IN_SET(r.status, REPLACE(status, ' ', '')) > 0)
-    ORDER BY m.surname, m.name, r.id;
+    CALL SP_Adm_Trn_Staff_byText_LIST(id_author, id_resource, name, surname, status, CAST(type AS CHAR));
 END //
 
 -- As SP_Adm_Trn_Staff_ByCommaSeparatedStatus_LIST, the record type too from a comma-separated list.
