@@ -136,19 +136,8 @@ CREATE OR REPLACE PROCEDURE SP_Adm_Msr_LIST(
     IN responsible VARCHAR(1000), IN outgoings DECIMAL(18,0), IN model INT, IN status INT,
     IN emission DATETIME)
 BEGIN
-    SELECT v.* FROM V_Adm_Msr v
-    WHERE (id_author IS NULL OR v.author = id_author)
-      AND (id_resource IS NULL OR v.resource = id_resource)
-      AND (id_owner IS NULL OR v.owner = id_owner)
-      AND (id_type IS NULL OR v.type = id_type)
-      AND (reference IS NULL OR v.reference LIKE CONCAT('%', reference, '%'))
-      AND (object IS NULL OR v.object LIKE CONCAT('%', object, '%'))
-      AND (responsible IS NULL OR v.responsible LIKE CONCAT('%', responsible, '%'))
-      AND (outgoings IS NULL OR v.outgoings = outgoings)
-      AND (model IS NULL OR v.model = model)
-      AND (status IS NULL OR v.status = status)
-      AND (emission IS NULL OR DATE(v.emission) = DATE(emission))
-    ORDER BY v.emission DESC, v.id DESC;
+    CALL SP_Adm_Msr_ByCommaSeparatedStatus_LIST(id_author, id_resource, id_owner, id_type, model,
+        reference, object, responsible, outgoings, CAST(status AS CHAR), emission);
 END //
 
 -- As SP_Adm_Msr_LIST, with status a comma-separated list of status numbers ("1,2,5").
@@ -158,19 +147,8 @@ CREATE OR REPLACE PROCEDURE SP_Adm_Msr_ByCommaSeparatedStatus_LIST(
     IN responsible VARCHAR(1000), IN outgoings DECIMAL(18,0), IN status VARCHAR(1000),
     IN emission DATETIME)
 BEGIN
-    SELECT v.* FROM V_Adm_Msr v
-    WHERE (id_author IS NULL OR v.author = id_author)
-      AND (id_resource IS NULL OR v.resource = id_resource)
-      AND (id_owner IS NULL OR v.owner = id_owner)
-      AND (id_type IS NULL OR v.type = id_type)
-      AND (model IS NULL OR v.model = model)
-      AND (reference IS NULL OR v.reference LIKE CONCAT('%', reference, '%'))
-      AND (object IS NULL OR v.object LIKE CONCAT('%', object, '%'))
-      AND (responsible IS NULL OR v.responsible LIKE CONCAT('%', responsible, '%'))
-      AND (outgoings IS NULL OR v.outgoings = outgoings)
-      AND (status IS NULL OR status = '' OR FIND_IN_SET(v.status, REPLACE(status, ' ', '')) > 0)
-      AND (emission IS NULL OR DATE(v.emission) = DATE(emission))
-    ORDER BY v.emission DESC, v.id DESC;
+    CALL SP_Adm_Msr_byText_LIST(id_author, id_resource, id_owner, model, NULL, reference, object,
+        responsible, outgoings, status, CAST(id_type AS CHAR), emission);
 END //
 
 -- Text search with area, comma-separated status and type lists; owner and type names included.

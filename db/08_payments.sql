@@ -31,6 +31,15 @@ CREATE OR REPLACE TABLE Payments (
     KEY IX_Payments_Pubblicazione (Pubblicazione_Suffisso, Pubblicazione_Prefisso)
 );
 
+-- The payment columns as PaymentsDaoSp reads them (the id as DECIMAL).
+CREATE OR REPLACE VIEW V_Payments AS
+SELECT CAST(p.Id AS DECIMAL(18,0)) AS Id, p.Pubblicazione_Prefisso, p.Pubblicazione_Suffisso,
+    p.Tipo, p.Id_Risorsa, p.Id_Autore, p.Beneficiario_Tipo, p.Beneficiario_PIVA_CF,
+    p.Beneficiario_Ragione_Nome, p.Importo, p.Norma_Titolo, p.Ufficio_Procedimento,
+    p.Responsabile_Procedimento, p.Modalita_Assegnazione, p.Stato, p.Inserimento, p.Modifica,
+    p.Mandato, p.Impegno, p.Note, p.Note_Annullamento, p.Privacy
+FROM Payments p;
+
 CREATE OR REPLACE TABLE Payments_Attachments (
     Id          BIGINT         NOT NULL AUTO_INCREMENT PRIMARY KEY,
     Id_Pay      DECIMAL(18,0)  NOT NULL,
@@ -118,12 +127,8 @@ END //
 -- One payment; when Id_Resource is given the payment must belong to that resource.
 CREATE OR REPLACE PROCEDURE SP_Payments_VIS(IN Id DECIMAL(18,0), IN Id_Resource DECIMAL(18,0))
 BEGIN
-    SELECT CAST(p.Id AS DECIMAL(18,0)) AS Id, p.Pubblicazione_Prefisso, p.Pubblicazione_Suffisso,
-        p.Tipo, p.Id_Risorsa, p.Id_Autore, p.Beneficiario_Tipo, p.Beneficiario_PIVA_CF,
-        p.Beneficiario_Ragione_Nome, p.Importo, p.Norma_Titolo, p.Ufficio_Procedimento,
-        p.Responsabile_Procedimento, p.Modalita_Assegnazione, p.Stato, p.Inserimento, p.Modifica,
-        p.Mandato, p.Impegno, p.Note, p.Note_Annullamento, p.Privacy
-    FROM Payments p
+    SELECT p.*
+    FROM V_Payments p
     WHERE p.Id = Id
       AND (Id_Resource IS NULL OR p.Id_Risorsa = Id_Resource);
 END //
@@ -156,12 +161,8 @@ CREATE OR REPLACE PROCEDURE SP_Payments_ByCommaSeparatedStatus_LIST(
     IN Stato VARCHAR(1000),
     IN Inserimento DATETIME)
 BEGIN
-    SELECT CAST(p.Id AS DECIMAL(18,0)) AS Id, p.Pubblicazione_Prefisso, p.Pubblicazione_Suffisso,
-        p.Tipo, p.Id_Risorsa, p.Id_Autore, p.Beneficiario_Tipo, p.Beneficiario_PIVA_CF,
-        p.Beneficiario_Ragione_Nome, p.Importo, p.Norma_Titolo, p.Ufficio_Procedimento,
-        p.Responsabile_Procedimento, p.Modalita_Assegnazione, p.Stato, p.Inserimento, p.Modifica,
-        p.Mandato, p.Impegno, p.Note, p.Note_Annullamento, p.Privacy
-    FROM Payments p
+    SELECT p.*
+    FROM V_Payments p
     WHERE (Id_Risorsa IS NULL OR p.Id_Risorsa = Id_Risorsa)
       AND (Beneficiario IS NULL OR p.Beneficiario_PIVA_CF LIKE CONCAT('%', Beneficiario, '%')
            OR p.Beneficiario_Ragione_Nome LIKE CONCAT('%', Beneficiario, '%'))
@@ -185,12 +186,8 @@ CREATE OR REPLACE PROCEDURE SP_Payments_byText_LIST(
     IN Stato VARCHAR(1000),
     IN Tipo VARCHAR(1000))
 BEGIN
-    SELECT CAST(p.Id AS DECIMAL(18,0)) AS Id, p.Pubblicazione_Prefisso, p.Pubblicazione_Suffisso,
-        p.Tipo, p.Id_Risorsa, p.Id_Autore, p.Beneficiario_Tipo, p.Beneficiario_PIVA_CF,
-        p.Beneficiario_Ragione_Nome, p.Importo, p.Norma_Titolo, p.Ufficio_Procedimento,
-        p.Responsabile_Procedimento, p.Modalita_Assegnazione, p.Stato, p.Inserimento, p.Modifica,
-        p.Mandato, p.Impegno, p.Note, p.Note_Annullamento, p.Privacy
-    FROM Payments p
+    SELECT p.*
+    FROM V_Payments p
     WHERE (Id_Risorsa IS NULL OR p.Id_Risorsa = Id_Risorsa)
       AND (`Text` IS NULL
            OR p.Beneficiario_PIVA_CF LIKE CONCAT('%', `Text`, '%')
@@ -217,12 +214,8 @@ CREATE OR REPLACE PROCEDURE SP_Payments_byPubblication_LIST(
     IN Stato VARCHAR(1000),
     IN Tipo VARCHAR(1000))
 BEGIN
-    SELECT CAST(p.Id AS DECIMAL(18,0)) AS Id, p.Pubblicazione_Prefisso, p.Pubblicazione_Suffisso,
-        p.Tipo, p.Id_Risorsa, p.Id_Autore, p.Beneficiario_Tipo, p.Beneficiario_PIVA_CF,
-        p.Beneficiario_Ragione_Nome, p.Importo, p.Norma_Titolo, p.Ufficio_Procedimento,
-        p.Responsabile_Procedimento, p.Modalita_Assegnazione, p.Stato, p.Inserimento, p.Modifica,
-        p.Mandato, p.Impegno, p.Note, p.Note_Annullamento, p.Privacy
-    FROM Payments p
+    SELECT p.*
+    FROM V_Payments p
     WHERE (Id_Risorsa IS NULL OR p.Id_Risorsa = Id_Risorsa)
       AND (NULLIF(TRIM(Prefix), '') IS NULL
            OR CAST(p.Pubblicazione_Prefisso AS CHAR) LIKE CONCAT(TRIM(Prefix), '%'))
@@ -242,12 +235,8 @@ CREATE OR REPLACE PROCEDURE SP_Payments_byPubblication_VIS(
     IN Stato VARCHAR(1000),
     IN Tipo VARCHAR(1000))
 BEGIN
-    SELECT CAST(p.Id AS DECIMAL(18,0)) AS Id, p.Pubblicazione_Prefisso, p.Pubblicazione_Suffisso,
-        p.Tipo, p.Id_Risorsa, p.Id_Autore, p.Beneficiario_Tipo, p.Beneficiario_PIVA_CF,
-        p.Beneficiario_Ragione_Nome, p.Importo, p.Norma_Titolo, p.Ufficio_Procedimento,
-        p.Responsabile_Procedimento, p.Modalita_Assegnazione, p.Stato, p.Inserimento, p.Modifica,
-        p.Mandato, p.Impegno, p.Note, p.Note_Annullamento, p.Privacy
-    FROM Payments p
+    SELECT p.*
+    FROM V_Payments p
     WHERE (Id_Risorsa IS NULL OR p.Id_Risorsa = Id_Risorsa)
       AND (NULLIF(TRIM(Prefix), '') IS NULL OR CAST(p.Pubblicazione_Prefisso AS CHAR) = TRIM(Prefix))
       AND (NULLIF(Suffix, '') IS NULL OR p.Pubblicazione_Suffisso = Suffix)
@@ -500,14 +489,10 @@ CREATE OR REPLACE PROCEDURE SP_Payments_To_Employees_Or_Consultants_VIS(
     IN Id DECIMAL(18,0),
     IN Id_Resource DECIMAL(18,0))
 BEGIN
-    SELECT CAST(p.Id AS DECIMAL(18,0)) AS Id, p.Pubblicazione_Prefisso, p.Pubblicazione_Suffisso,
-        p.Tipo, p.Id_Risorsa, p.Id_Autore, p.Beneficiario_Tipo, p.Beneficiario_PIVA_CF,
-        p.Beneficiario_Ragione_Nome, p.Importo, p.Norma_Titolo, p.Ufficio_Procedimento,
-        p.Responsabile_Procedimento, p.Modalita_Assegnazione, p.Stato, p.Inserimento, p.Modifica,
-        p.Mandato, p.Impegno, p.Note, p.Note_Annullamento, p.Privacy,
+    SELECT p.*,
         CAST(t.Id_PayTo AS DECIMAL(18,0)) AS Id_PayTo, t.Componente_Variabile, t.Causa_Incarico,
         t.Inizio, t.Fine
-    FROM Payments p
+    FROM V_Payments p
         LEFT JOIN Payments_To_Employees_Or_Consultants t ON t.Id = p.Id
     WHERE p.Id = Id
       AND (Id_Resource IS NULL OR p.Id_Risorsa = Id_Resource)
