@@ -67,6 +67,7 @@ namespace It.Tests
                 Assert.Equal(id, read.Id);
                 Assert.Equal("changed@example.org", read.Email);
                 Assert.Equal("pwd", read.Password);
+                Assert.DoesNotContain("pwd", read.ToString());
                 Assert.True(read.Disabled);
                 Assert.True(read.Approved);
                 Assert.Equal(new DateTime(2021, 3, 4, 5, 6, 7), read.LastUsernameChange);

@@ -292,12 +292,11 @@ namespace Intranet.Model.Domain.Auth {
         }
 
         /// <summary>
-        /// The string includes the Password value as stored, so whatever it holds goes to any log
-        /// or output this text reaches.
+        /// The string leaves the Password out, so no log or output this text reaches shows it.
         /// </summary>
         public override string ToString() {
-            return String.Format("Id : {0}, Username: {1}, Password: {2}, Fiscal Code: {3}, Comment: {4}, Question: {5}, Creation: {6}",
-                Id, Username, Password, FiscalCode, Comment, Question, DateCreated);
+            return String.Format("Id : {0}, Username: {1}, Fiscal Code: {2}, Comment: {3}, Question: {4}, Creation: {5}",
+                Id, Username, FiscalCode, Comment, Question, DateCreated);
         }
     }
 }
