@@ -274,6 +274,9 @@ namespace It.Tests
                 fa.Attachment = a1;
                 var file = (File)dao.Load((IAttachmentGroup)g1, (IAttachmentFile)fa);
                 Assert.Equal("a.pdf", file.Source);
+                // the file read again is the same file, in a hash set too; null is no file
+                Assert.Single(new HashSet<File> { file, fa });
+                Assert.False(file.Equals((File)null));
                 Assert.Null(dao.Load(g1, new File { Id = fa.Id, Attachment = a1, Status = AttachmentStatus.Inserted }));
             }
             finally { Write(reaper, () => dao.Delete(m)); }

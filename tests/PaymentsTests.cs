@@ -250,6 +250,7 @@ namespace It.Tests
                 PayAttachment one = dao.LoadAll(new PayAttachment { Id = contract.Id, Payment = pay });
                 Assert.Equal("contratto", one.Descrizione);
                 Assert.Equal(2, one.Files.Count);
+                Assert.Equal(2, one.Files.Union(full.Attachments[0].Files).Count());
                 Assert.Null(dao.Load(new PayAttachment { Id = contract.Id, Payment = new Pay { Id = pay.Id, Stato = PayStatus.Published } }));
 
                 Assert.True(dao.IsDocumentInResource(f1.Id.Value, res));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using Intranet.Model.Domain.Auth;
@@ -184,6 +185,7 @@ namespace It.Tests
                 var loadedFile = dao.Load(g1, probe);
                 Assert.NotSame(probe, loadedFile);
                 Assert.Equal("b.pdf", loadedFile.Source);
+                Assert.Single(new HashSet<IAttachmentFile> { loadedFile, f2 });
                 Assert.Equal(a1.Id, loadedFile.IdAttachment);
                 Assert.Null(dao.Load(g1, new TrnFile { Id = f2.Id, Status = AttachmentStatus.Inserted }));
                 Assert.Null(dao.Load(g2, new TrnFile { Id = f2.Id }));

@@ -80,9 +80,13 @@ namespace Intranet.Model.Domain.Auth
         /// <returns></returns>
         public bool Equals(Resource other)
         {
-            // Two resources with null Id compare equal; throws if other is null. GetHashCode is
-            // not overridden, so hashed collections do not use this rule.
-            return (this.Id == other.Id);
+            // Two resources with null Id compare equal; a null other is not equal.
+            return other != null && (this.Id == other.Id);
+        }
+
+        public override int GetHashCode()
+        {
+            return Id.GetHashCode();
         }
     }
 }

@@ -12,12 +12,17 @@ namespace Intranet.Model.Domain.Auth
         public String FiscalCode { get; set; }
 
         /// <summary>
-        /// Only Id is compared, and a null other throws. Two unsaved items, both with a null Id,
-        /// compare as equal.
+        /// Only Id is compared, and a null other is not equal. Two unsaved items, both with a null
+        /// Id, compare as equal.
         /// </summary>
         public bool Equals(ResourceExtraData other)
         {
-            return this.Id == other.Id;
+            return other != null && this.Id == other.Id;
+        }
+
+        public override int GetHashCode()
+        {
+            return Id.GetHashCode();
         }
     }
 }

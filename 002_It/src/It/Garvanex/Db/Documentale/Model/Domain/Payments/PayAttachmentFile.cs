@@ -15,8 +15,12 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Payments
         /// </summary>
         public bool Equals(PayAttachmentFile other)
         {
-            // Throws if other is null.
-            return this.Id.HasValue && this.Id == other.Id;
+            return this.Id.HasValue && other != null && this.Id == other.Id;
+        }
+
+        public override int GetHashCode()
+        {
+            return Id.GetHashCode();
         }
     }
 }

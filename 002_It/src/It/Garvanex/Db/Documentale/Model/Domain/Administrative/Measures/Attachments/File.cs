@@ -50,14 +50,14 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Administrative.Measures.Attach
         {
             // A File without an Id equals nothing, not even itself. Two files are equal only by
             // Id; for example, Id 5 and Id 5 match whatever their Source is.
-            return Id.HasValue && Id == other.Id;
+            return Id.HasValue && other != null && Id == other.Id;
         }
         /// <summary>
         /// Implementazione IEquatable per comparazioni su File.
         /// </summary>
         public virtual bool Equals(IAttachmentFile other)
         {
-            return Id.HasValue && Id == other.Id;
+            return Id.HasValue && other != null && Id == other.Id;
         }
         /// <summary>
         /// Override Equals
@@ -67,6 +67,13 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Administrative.Measures.Attach
             // Only File instances compare here. Any other IAttachmentFile passed as object gives
             // false, while Equals(IAttachmentFile) would compare its Id.
             return (obj is File) && Equals((File)obj);
+        }
+        /// <summary>
+        /// Files equal by Id hash by Id too.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            return Id.GetHashCode();
         }
     }
 }

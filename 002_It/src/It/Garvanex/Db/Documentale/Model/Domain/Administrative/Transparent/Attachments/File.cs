@@ -50,14 +50,14 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Administrative.Transparent.Att
         {
             // A File without an Id equals nothing, not even itself. Two files are equal only when
             // both carry the same Id, such as 12 and 12, whatever their Source is.
-            return Id.HasValue && Id == other.Id;
+            return Id.HasValue && other != null && Id == other.Id;
         }
         /// <summary>
         /// Implementazione IEquatable per comparazioni su File.
         /// </summary>
         public virtual bool Equals(IAttachmentFile other)
         {
-            return Id.HasValue && Id == other.Id;
+            return Id.HasValue && other != null && Id == other.Id;
         }
         /// <summary>
         /// Override Equals
@@ -67,6 +67,13 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Administrative.Transparent.Att
             // Only File instances of this namespace compare. Any other object, including a
             // Measures File with the same Id, gives false.
             return (obj is File) && Equals((File)obj);
+        }
+        /// <summary>
+        /// Files equal by Id hash by Id too.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            return Id.GetHashCode();
         }
     }
 }
