@@ -460,6 +460,7 @@ namespace It.Tests
             MeasuresTests.Write(reaper, () => n = dao.DeleteGroup(owner));
             Assert.Equal(2, n);
             Assert.Null(dao.GetOwner(owner));
+            Assert.Null(dao.LoadAll((IElementGroup)owner));
             Assert.Empty(dao.ListType(new MeasureType { Owner = owner }));
         });
     }

@@ -52,7 +52,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@model"].Value = DbValueConverter.getDbValueFromDecimalNullable((decimal) pr.Model);
             cmd.Parameters["@resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(pr.Resource.Id);
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             Preference preference = null;
             if (dr.Read())
             {
@@ -132,7 +132,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             // procedure treats a null key.
             cmd.Parameters["@preference"].Value = DbValueConverter.getDbValueFromDecimalNullable(pr.Id);
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             List<GroupPreference> groups = new List<GroupPreference>();
             while (dr.Read())
             {
@@ -160,7 +160,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             // always exists.
             cmd.Parameters["@model"].Value = DbValueConverter.getDbValueFromInt((int) pr.Model);
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             List<MeasureModelGroupType> groupsType = new List<MeasureModelGroupType>();
             while (dr.Read())
             {
@@ -189,7 +189,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             // Only Id is read from the argument; all other fields of ow are ignored.
             cmd.Parameters["@id"].Value = DbValueConverter.getDbValueFromDecimalNullable(ow.Id);
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             MeasureOwner result = null;
             // If the procedure returns no row, the result stays null.
             if (dr.Read()) result = CompileMeasureOwnerFromReader(dr, false);
@@ -218,7 +218,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@type"].Value = DbValueConverter.getDbValueFromInt((int)ow.Type);
             cmd.Parameters["@name"].Value = DbValueConverter.getDbValueFromString(ow.Name);
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             List<MeasureOwner> owners = new List<MeasureOwner>();
             while (dr.Read())
             {
@@ -250,7 +250,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             // date filter.
             cmd.Parameters["@valid_from"].Value = DbValueConverter.getDbValueFromDateTimeNullable(ow.ValidFrom);
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             List<MeasureOwner> owners = new List<MeasureOwner>();
             while (dr.Read())
             {
@@ -276,7 +276,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
 
             cmd.Parameters["@id"].Value = DbValueConverter.getDbValueFromDecimalNullable(ty.Id);
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             MeasureType result = null;
             if (dr.Read()) result = CompileMeasureTypeFromReader(dr, false);
             dr.Close();
@@ -302,7 +302,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@owner"].Value = DbValueConverter.getDbValueFromDecimalNullable(type.Owner.Id);
             cmd.Parameters["@valid_from"].Value = DbValueConverter.getDbValueFromDateTimeNullable(type.ValidFrom);
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             List<MeasureType> owner = new List<MeasureType>();
             while (dr.Read())
             {
@@ -414,8 +414,9 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
         public IElementGroup LoadAll(IElementGroup group)
         {
             // Only the group's Id is used. The owner is re-read from the database, and its
-            // elements are replaced by the measure types listed for it.
+            // elements are replaced by the measure types listed for it; null if there is no owner.
             MeasureOwner owner = GetOwner(new MeasureOwner() {Id = group.Id});
+            if (owner == null) return null;
             List<MeasureType> lt = ListType(new MeasureType() {Owner = owner});
             // Measure types are upcast to IElement, so the element list holds MeasureType
             // instances.
