@@ -42,7 +42,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 // transaction is attached to the command.
                 SqlCommand Command = new SqlCommand(storedprocedure, Db.getConnection());
                 Command.CommandType = System.Data.CommandType.StoredProcedure;
-                SqlDataReader oReader = Command.ExecuteReader();
+                using SqlDataReader oReader = Command.ExecuteReader();
                 while (oReader.Read())
                 {
                     // Id goes through its text form before decimal.Parse, so a NULL Id (empty
@@ -70,7 +70,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 // parameter without a value, so the procedure's default applies or the call fails.
                 Command.Parameters.Add(paramname, System.Data.SqlDbType.NVarChar);
                 Command.Parameters[paramname].Value = filter;
-                SqlDataReader oReader = Command.ExecuteReader();
+                using SqlDataReader oReader = Command.ExecuteReader();
                 while (oReader.Read())
                 {
                     // A NULL Id fails here as a FormatException, not as a SqlException, so the
@@ -96,7 +96,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             {
                 SqlCommand Command = new SqlCommand(storedprocedure, Db.getConnection());
                 Command.CommandType = System.Data.CommandType.StoredProcedure;
-                SqlDataReader oReader = Command.ExecuteReader();
+                using SqlDataReader oReader = Command.ExecuteReader();
                 while (oReader.Read())
                 {
                     // A NULL Descrizione or Denominazione becomes an empty string, not null.
@@ -121,7 +121,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 Command.CommandType = System.Data.CommandType.StoredProcedure;
                 Command.Parameters.Add(paramname, System.Data.SqlDbType.NVarChar);
                 Command.Parameters[paramname].Value = filter;
-                SqlDataReader oReader = Command.ExecuteReader();
+                using SqlDataReader oReader = Command.ExecuteReader();
                 while (oReader.Read())
                 {
                     decimal Id = decimal.Parse(oReader["Id"].ToString());
@@ -147,7 +147,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             {
                 SqlCommand Command = new SqlCommand(storedprocedure, Db.getConnection());
                 Command.CommandType = System.Data.CommandType.StoredProcedure;
-                SqlDataReader oReader = Command.ExecuteReader();
+                using SqlDataReader oReader = Command.ExecuteReader();
                 while (oReader.Read())
                 {
                     // Check is false only when the column text is exactly "0"; any other value is
@@ -173,7 +173,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 Command.CommandType = System.Data.CommandType.StoredProcedure;
                 Command.Parameters.Add(paramname, System.Data.SqlDbType.NVarChar);
                 Command.Parameters[paramname].Value = filter;
-                SqlDataReader oReader = Command.ExecuteReader();
+                using SqlDataReader oReader = Command.ExecuteReader();
                 while (oReader.Read())
                 {
                     decimal Id = decimal.Parse(oReader["Id"].ToString());

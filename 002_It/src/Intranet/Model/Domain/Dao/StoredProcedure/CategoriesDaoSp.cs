@@ -50,7 +50,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure {
                 Cmd.Parameters.Add("@Id_Gruppo", SqlDbType.Decimal);
                 Cmd.Parameters["@Id_Gruppo"].Value = idGruppo;
                 Cmd.CommandType = CommandType.StoredProcedure;
-                SqlDataReader Rdr = Cmd.ExecuteReader();
+                using SqlDataReader Rdr = Cmd.ExecuteReader();
                 // Column names here carry the Categoria_ prefix, unlike the authorization
                 // procedures below.
                 while (Rdr.Read()) {
@@ -63,8 +63,6 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure {
                     }
                     );
                 }
-                // The reader is closed only on success; an exception skips Close and leaves it
-                // open on the shared connection.
                 Rdr.Close();
             }
             catch (SqlException) {
@@ -90,7 +88,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure {
                 Cmd.Parameters["@Resource_Id"].Value = resource.Id;
                 Cmd.Parameters["@Module_Id"].Value = module.Id;
                 Cmd.CommandType = CommandType.StoredProcedure;
-                SqlDataReader Rdr = Cmd.ExecuteReader();
+                using SqlDataReader Rdr = Cmd.ExecuteReader();
                 while (Rdr.Read()) {
                     categorie.Add(new Categoria() {
                         Id = Rdr.getDbValueToDecimal("Id"),
@@ -128,7 +126,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure {
                 Cmd.Parameters["@Resource_Id"].Value = resource.Id;
                 Cmd.Parameters["@Module_Id"].Value = module.Id;
                 Cmd.CommandType = CommandType.StoredProcedure;
-                SqlDataReader Rdr = Cmd.ExecuteReader();
+                using SqlDataReader Rdr = Cmd.ExecuteReader();
                 while (Rdr.Read()) {
                     categorie.Add(new Categoria() {
                         Id = Rdr.getDbValueToDecimal("Id"),
@@ -163,7 +161,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure {
                 Cmd.Parameters["@Resource_Id"].Value = resource.Id;
                 Cmd.Parameters["@Module_Id"].Value = module.Id;
                 Cmd.CommandType = CommandType.StoredProcedure;
-                SqlDataReader Rdr = Cmd.ExecuteReader();
+                using SqlDataReader Rdr = Cmd.ExecuteReader();
                 while (Rdr.Read()) {
                     categorie.Add(new Categoria() {
                         Id = Rdr.getDbValueToDecimal("Id"),
@@ -199,7 +197,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure {
                 Cmd.Parameters["@Resource_Id"].Value = resource.Id;
                 Cmd.Parameters["@Module_Id"].Value = module.Id;
                 Cmd.CommandType = CommandType.StoredProcedure;
-                SqlDataReader Rdr = Cmd.ExecuteReader();
+                using SqlDataReader Rdr = Cmd.ExecuteReader();
                 while (Rdr.Read()) {
                     categorie.Add(new Categoria() {
                         Id = Rdr.getDbValueToDecimal("Id"),

@@ -30,7 +30,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure {
                 Cmd.Parameters.Add("@idContesto", SqlDbType.Decimal);
                 Cmd.Parameters["@idDocType"].Value = idDocType;
                 Cmd.Parameters["@idContesto"].Value = idContext;
-                SqlDataReader Rdr = Cmd.ExecuteReader();
+                using SqlDataReader Rdr = Cmd.ExecuteReader();
                 if (Rdr.Read()) {
                     maxImportance = ((Rdr["MaxImportanza"] != DBNull.Value) ? Rdr["MaxImportanza"].ToString() : "0");
                 }
@@ -57,7 +57,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure {
                 Cmd.Parameters["@Importanza"].Value = docCont.Importanza;
                 // ExecuteReader is used only to run the procedure; any rows it returns are
                 // discarded.
-                SqlDataReader Rdr = Cmd.ExecuteReader();
+                using SqlDataReader Rdr = Cmd.ExecuteReader();
                 Rdr.Close();
             }
             catch (SqlException) {
@@ -88,7 +88,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure {
                 // DBNull, so a slot can be swapped with an empty one.
                 Cmd.Parameters["@Id_DocumentoScambio"].Value = (docContToSwitch.IdDocumento == 0) ? DBNull.Value : (object)docContToSwitch.IdDocumento;
                 Cmd.Parameters["@ImportanzaScambio"].Value = docContToSwitch.Importanza;
-                SqlDataReader Rdr = Cmd.ExecuteReader();
+                using SqlDataReader Rdr = Cmd.ExecuteReader();
                 Rdr.Close();
             }
             catch (SqlException) {
@@ -114,7 +114,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure {
                 Cmd.Parameters["@Resource_Id"].Value = resource;
                 Cmd.Parameters["@Id_Relazione"].Value = 1;
                 Cmd.Parameters["@Id_Contesto"].Value = DBNull.Value;
-                SqlDataReader Rdr = Cmd.ExecuteReader();
+                using SqlDataReader Rdr = Cmd.ExecuteReader();
                 // Only the first row is read; null is returned when the resource has no context.
                 if (Rdr.Read()) {
                     contesto = new Contesto() {

@@ -105,7 +105,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 // all relations.
                 cmd.Parameters["@Id_Relazione"].Value = (object)DBNull.Value;
 
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
                     // Nullable numeric columns fall back to 0 and text columns to null. Missing
@@ -174,7 +174,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 else
                     cmd.Parameters["@Relazioni"].Value = (object)DBNull.Value;
 
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
                     docObj.Add(new Documenti.DocumentoObject()
@@ -221,7 +221,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 // A relation of 0 means "no filter" and is sent as NULL.
                 cmd.Parameters["@Id_Relazione"].Value = (relazioneObjDoc == 0 ? (object)DBNull.Value : relazioneObjDoc);
 
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
                     // Each row's IdRelazione is copied from the argument, not read from the row,
@@ -276,7 +276,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 cmd.Parameters["@Id_Documento"].Value = doc.Id;
                 cmd.Parameters["@Id_Relazione"].Value = (relazioneObjDoc == 0 ? (object)DBNull.Value : relazioneObjDoc);
 
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
                     docObj.Add(new Documenti.DocumentoObject()
@@ -340,7 +340,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
             cmd.Parameters["@Id_Documento"].Value = doc.Id;
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
 
             while (reader.Read())
             {
@@ -371,7 +371,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
             cmd.Parameters["@Id_Documento"].Value = doc.Id;
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
 
             while (reader.Read())
             {
@@ -395,7 +395,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
             cmd.Parameters["@Id_Documento"].Value = id;
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             if (reader.Read())
             {
                 doc = new Documenti.Documento()
@@ -444,7 +444,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
             cmd.Parameters["@Id_Documento"].Value = doc.Id;
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             if (reader.Read())
                 src = ReadSource(reader, doc.Id);
             reader.Close();
@@ -475,7 +475,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
             cmd.Parameters["@Id_Documento"].Value = doc.Id;
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             while (reader.Read())
             {
                 conts.Add(new Documenti.DocumentoContesto()

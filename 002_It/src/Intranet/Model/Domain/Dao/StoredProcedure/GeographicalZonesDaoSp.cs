@@ -65,7 +65,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 m_Command.CommandType = System.Data.CommandType.StoredProcedure;
 
                 // Lettura Risultati
-                SqlDataReader m_Reader = m_Command.ExecuteReader();
+                using SqlDataReader m_Reader = m_Command.ExecuteReader();
                 while (m_Reader.Read())
                 {
                     var zonageografica = new ZonaGeografica
@@ -113,7 +113,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 
                 m_Command.CommandType = System.Data.CommandType.StoredProcedure;
 
-                var m_Reader = m_Command.ExecuteReader();
+                using var m_Reader = m_Command.ExecuteReader();
                 while (m_Reader.Read())
                 {
                     var zonageografica = new ZonaGeografica
@@ -167,7 +167,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 
                 m_Command.CommandType = System.Data.CommandType.StoredProcedure;
 
-                var m_Reader = m_Command.ExecuteReader();
+                using var m_Reader = m_Command.ExecuteReader();
                 while (m_Reader.Read())
                 {
                     var zonageografica = new ZonaGeografica
@@ -254,7 +254,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 
                 m_Command.CommandType = System.Data.CommandType.StoredProcedure;
 
-                var m_Reader = m_Command.ExecuteReader();
+                using var m_Reader = m_Command.ExecuteReader();
                 while (m_Reader.Read())
                 {
                     var zonageografica = new ZonaGeografica
@@ -293,7 +293,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 
                 m_Command.CommandType = System.Data.CommandType.StoredProcedure;
 
-                var m_Reader = m_Command.ExecuteReader();
+                using var m_Reader = m_Command.ExecuteReader();
                 while (m_Reader.Read())
                 {
                     var zonageografica = new ZonaGeografica
@@ -332,7 +332,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 m_Command.CommandType = System.Data.CommandType.StoredProcedure;
 
                 // Lettura Risultati
-                SqlDataReader m_Reader = m_Command.ExecuteReader();
+                using SqlDataReader m_Reader = m_Command.ExecuteReader();
                 while (m_Reader.Read())
                 {
                     var zonageografica = new ZonaGeografica
@@ -383,7 +383,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 m_Command.CommandType = System.Data.CommandType.StoredProcedure;
 
                 // Lettura Risultati
-                SqlDataReader m_Reader = m_Command.ExecuteReader();
+                using SqlDataReader m_Reader = m_Command.ExecuteReader();
                 while (m_Reader.Read())
                 {
                     var zonageografica = new ZonaGeografica
@@ -451,7 +451,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 m_Command.CommandType = System.Data.CommandType.StoredProcedure;
 
                 // Lettura Risultati
-                SqlDataReader m_Reader = m_Command.ExecuteReader();
+                using SqlDataReader m_Reader = m_Command.ExecuteReader();
                 while (m_Reader.Read())
                 {
                     var zonageografica = new ZonaGeografica

@@ -72,7 +72,7 @@ using Object = Intranet.Model.Domain.Objects.Object;
             cmd.Parameters.Add("@Id_Object", SqlDbType.Decimal);
 
             cmd.Parameters["@Id_Object"].Value = text.IdObject;
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             if (reader.Read())
             {
                 // Database NULLs become null strings.
@@ -96,7 +96,7 @@ using Object = Intranet.Model.Domain.Objects.Object;
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.Add("@Id_Object", SqlDbType.Decimal);
             cmd.Parameters["@Id_Object"].Value = id;
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             if (reader.Read())
             {
                 obj = new Object()

@@ -47,7 +47,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             // With neither key set, cmd is still null at this point.
             cmd.CommandType = CommandType.StoredProcedure;
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             Anagrafica personalData = null;
             if (reader.Read())
             {

@@ -28,7 +28,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
           cmd.Parameters["@Name"].Value = DbValueConverter.getDbValueFromString(res.Name);
           cmd.CommandType = CommandType.StoredProcedure;
           
-          SqlDataReader dr = cmd.ExecuteReader();
+          using SqlDataReader dr = cmd.ExecuteReader();
           ListResources ret = new ListResources();
           while (dr.Read())
           {
@@ -60,7 +60,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Username"].Value = usr.Username;
             cmd.CommandType = CommandType.StoredProcedure;
           
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             ListResources ret = new ListResources();
             while (dr.Read())
             {
@@ -95,7 +95,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@user_name"].Value = usr.Username;
             cmd.CommandType = CommandType.StoredProcedure;
           
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             List<Resource> ret = new List<Resource>();
             while (dr.Read())
             {
@@ -126,7 +126,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Resource_Id"].Value = res.Id;
             cmd.CommandType = CommandType.StoredProcedure;
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             // Stays null when the procedure returns no row, so callers must handle a missing
             // resource.
             Resource ret = null;
@@ -156,7 +156,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@resource"].Value = res.Resource.Id;
             cmd.CommandType = CommandType.StoredProcedure;
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             // Null when the resource has no extra data row. The id and resource fields are
             // nullable decimals because either column may be NULL.
             ResourceExtraData ret = null;
@@ -215,7 +215,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Name"].Value = DbValueConverter.getDbValueFromString(mod.Denominazione);
             cmd.CommandType = CommandType.StoredProcedure;
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             List<Module> ret = new List<Module>();
             while (dr.Read())
             {
@@ -240,7 +240,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Id"].Value = mod.Id;
             cmd.CommandType = CommandType.StoredProcedure;
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             // When no row matches, this method returns a blank Module rather than null. Callers
             // must not test for null here, unlike Get(Resource) and Get(Module, Resource).
             Module ret = new Module();
@@ -267,7 +267,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Resource_Id"].Value = res.Id;
             cmd.CommandType = CommandType.StoredProcedure;
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             List<Module> ret = new List<Module>();
             while (dr.Read())
             {
@@ -299,7 +299,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
           cmd.Parameters["@Resource_Id"].Value = res.Id;
           cmd.CommandType = CommandType.StoredProcedure;
           
-          SqlDataReader dr = cmd.ExecuteReader();
+          using SqlDataReader dr = cmd.ExecuteReader();
           List<Module> ret = new List<Module>();
           while (dr.Read())
           {
@@ -329,7 +329,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Resource_Id"].Value = res.Id;
             cmd.CommandType = CommandType.StoredProcedure;
 
-            SqlDataReader dr = cmd.ExecuteReader();
+            using SqlDataReader dr = cmd.ExecuteReader();
             // Null when the module is not assigned to the resource.
             Module mod = null;
             if (dr.Read())

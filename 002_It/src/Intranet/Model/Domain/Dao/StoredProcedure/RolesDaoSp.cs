@@ -150,9 +150,9 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@Module_Active"].Value = DbValueConverter.getDbValueFromInt(active ? 1 : 0);
 
 			cmd.Connection = Db.getConnection();
-			// The reader must be closed before another command runs on the same connection. On the
-			// normal path it is closed after the loop.
-			SqlDataReader reader = cmd.ExecuteReader();
+			// The reader must be closed before another command runs on the same connection. It is
+			// closed after the loop, or disposed when reading throws.
+			using SqlDataReader reader = cmd.ExecuteReader();
 
 			List<Permission> permissions = new List<Permission>();
 			while (reader.Read())
@@ -193,7 +193,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@Module_Active"].Value = DbValueConverter.getDbValueFromInt(active ? 1 : 0);
 
 			cmd.Connection = Db.getConnection();
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 
 			List<Permission> permissions = new List<Permission>();
 			while (reader.Read())
@@ -240,7 +240,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@Add_Disabled"].Value = DbValueConverter.getDbValueFromInt(p.User.Disabled ? 1 : 0);
 
 			cmd.Connection = Db.getConnection();
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 
 			List<Permission> permissions = new List<Permission>();
 			while (reader.Read())
@@ -274,7 +274,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@Module_Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(mod.Id);
 
 			cmd.Connection = Db.getConnection();
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 
 			List<Permission> permissions = new List<Permission>();
 			while (reader.Read())
@@ -405,7 +405,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@Rolename"].Value = DbValueConverter.getDbValueFromString(role.Denominazione);
 
 			cmd.Connection = Db.getConnection();
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 
 			List<Role> roles = new List<Role>();
 			while (reader.Read())
@@ -451,7 +451,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@module_return_all"].Value = DbValueConverter.getDbValueFromInt(allmodule ? 1 : 0);
 
 			cmd.Connection = Db.getConnection();
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 
 			List<Role> roles = new List<Role>();
 			while (reader.Read())
@@ -487,7 +487,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@Username"].Value = DbValueConverter.getDbValueFromString(user.Username);
 			cmd.Parameters["@Rolename"].Value = DbValueConverter.getDbValueFromString(role.Denominazione);
 
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 			List<User> users = new List<User>();
 			while (reader.Read())
 			{
@@ -522,7 +522,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@Resource_Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(p.Resource.Id);
 			cmd.Parameters["@Module_Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(p.Module.Id);
 
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 			List<User> users = new List<User>();
 			while (reader.Read())
 			{
@@ -553,7 +553,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@Username"].Value = DbValueConverter.getDbValueFromString(user.Username);
 			cmd.Parameters["@Resource_Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(resource.Id);
 
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 			List<Permission> roles = new List<Permission>();
 			while (reader.Read())
 			{
@@ -621,7 +621,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@Resource_Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(res.Id);
 
 			cmd.Connection = Db.getConnection();
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 
 			List<RolesModule> modules = new List<RolesModule>();
 			while (reader.Read())

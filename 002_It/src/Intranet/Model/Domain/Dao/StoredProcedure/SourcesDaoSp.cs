@@ -39,7 +39,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 com.Parameters["@idGroup"].Value = idtipo;
                 com.Parameters["@filter"].Value = DBNull.Value;
 
-                SqlDataReader dr = com.ExecuteReader();
+                using SqlDataReader dr = com.ExecuteReader();
 
                 while (dr.Read())
                 {
@@ -50,7 +50,6 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                     lista.Add(new IdDeno() { Id = Id, Denominazione = Denominazione });
                 }
 
-                // Skipped if reading throws, so the reader stays open.
                 dr.Close();
 
             }
@@ -74,7 +73,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             com.CommandType = CommandType.StoredProcedure;
             com.Parameters.Add("@Denominazione", SqlDbType.NVarChar);
             com.Parameters["@Denominazione"].Value = Denominazione ?? (object)DBNull.Value;
-            SqlDataReader dr = com.ExecuteReader();
+            using SqlDataReader dr = com.ExecuteReader();
             while (dr.Read())
             {
                 lista.Add(new Fonte()

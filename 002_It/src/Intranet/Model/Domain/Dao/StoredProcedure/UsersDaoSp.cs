@@ -230,7 +230,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters.Add("@Username", SqlDbType.NVarChar);
             cmd.Parameters["@Username"].Value = DbValueConverter.getDbValueFromString(username);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             List<User> list = new List<User>();
             while (reader.Read())
             {
@@ -269,7 +269,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 
             
 
-            SqlDataReader reader = cmd.ExecuteReader();//per la stored di database devo usare executereader visto che la stored restituisce un set di record.
+            using SqlDataReader reader = cmd.ExecuteReader();//per la stored di database devo usare executereader visto che la stored restituisce un set di record.
             List<User> list = new List<User>();
             //Paging
             int real = endIndex - startIndex;
@@ -319,7 +319,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@StartIndex"].Value = startIndex;
             cmd.Parameters["@EndIndex"].Value = endIndex;
 
-            SqlDataReader reader = cmd.ExecuteReader();//per la stored di database devo usare executereader visto che la stored restituisce un set di record.
+            using SqlDataReader reader = cmd.ExecuteReader();//per la stored di database devo usare executereader visto che la stored restituisce un set di record.
             List<User> list = new List<User>();
             //Paging
             int real = endIndex - startIndex;             
@@ -356,7 +356,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Connection = Db.getConnection();
             cmd.Transaction = Db.getTransaction();
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             int count=0;
             if (reader.Read())
             {
@@ -387,7 +387,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Email"].Value = DbValueConverter.getDbValueFromString(demo.Email);
 
             // Unlike the write methods, this command sets no transaction, only the connection.
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             User user = null;
             if (reader.Read())
             {
@@ -415,7 +415,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Email"].Value = DbValueConverter.getDbValueFromString(demo.Email);
 
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             if (reader.Read())
             {
                 demo.Id = DbValueConverter.getDbValueToDecimal(reader,"Id");
@@ -439,7 +439,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters.Add("@Username", SqlDbType.NVarChar);
             cmd.Parameters["@Username"].Value = DbValueConverter.getDbValueFromString(demo.Username);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             User user = null;
             if (reader.Read())
             {
@@ -463,7 +463,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Username"].Value = DbValueConverter.getDbValueFromString(demo.Username);
             cmd.Parameters["@Answer"].Value = DbValueConverter.getDbValueFromString(demo.Answer);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             User user = null;
             if (reader.Read())
             {

@@ -67,7 +67,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure.UnifiedView
                 cmd.Parameters["@Id_Relazione"].Value = idRelazione;
 
                 //* Leggi il risultato */
-                SqlDataReader dr = cmd.ExecuteReader();
+                using SqlDataReader dr = cmd.ExecuteReader();
                 if (dr.Read())
                 {
                     //* Ricavo contesti del documento */
@@ -134,8 +134,6 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure.UnifiedView
                     };
                 }
 
-                // The reader is closed only on success. An exception leaves it open on the shared
-                // connection.
                 dr.Close();
 
             }
@@ -250,7 +248,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure.UnifiedView
                 cmd.Parameters["@Source"].Value = doc.Provenienza.IdFonte == 0 ? DBNull.Value : (object)doc.Provenienza.IdFonte;
 
                 //* Leggi il risultato */
-                SqlDataReader dr = cmd.ExecuteReader();
+                using SqlDataReader dr = cmd.ExecuteReader();
 
                 while (dr.Read())
                 {
@@ -376,7 +374,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure.UnifiedView
                 }
 
                 //* Leggi il risultato */
-                SqlDataReader dr = cmd.ExecuteReader();
+                using SqlDataReader dr = cmd.ExecuteReader();
 
 
                 while (dr.Read())
@@ -540,7 +538,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure.UnifiedView
                     cmd.Parameters["@CategorieUtente"].Value = strCat;
                 }
                 //* Leggi il risultato */
-                SqlDataReader dr = cmd.ExecuteReader();
+                using SqlDataReader dr = cmd.ExecuteReader();
 
                 while (dr.Read())
                 {
@@ -685,7 +683,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure.UnifiedView
                 cmd.Parameters["@Id_Relazione"].Value = idRelazione;
 
                 //* Leggi il risultato */
-                SqlDataReader dr = cmd.ExecuteReader();
+                using SqlDataReader dr = cmd.ExecuteReader();
                 if (dr.Read())
                 {
                     //* Ricavo contesti del documento */
@@ -863,7 +861,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure.UnifiedView
                 cmd.Parameters["@Id_Documento"].Value = doc.Id;
                 cmd.Parameters["@Id_Gruppo"].Value = group.Id;
 
-                SqlDataReader dr = cmd.ExecuteReader();
+                using SqlDataReader dr = cmd.ExecuteReader();
                 while (dr.Read())
                 {
                     // The id and text columns are read without null checks. Null text columns

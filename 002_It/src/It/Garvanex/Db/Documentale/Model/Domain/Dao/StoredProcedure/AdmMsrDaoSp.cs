@@ -72,7 +72,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@id_resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Resource.Id);
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             // Stays null when the procedure returns no row. Callers must treat null as "not found
             // or not visible for this resource".
             Measure measure = null;
@@ -166,7 +166,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@status_measure"].Value = DbValueConverter.getDbValueFromInt((int)demo.Measure.Status);
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             Group group = null;
             if (reader.Read())
             {
@@ -200,7 +200,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@id_att"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             Attachment attachment = null;
             if (reader.Read())
             {
@@ -265,7 +265,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@status_file"].Value = DbValueConverter.getDbValueFromInt((int)fil.Status);
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             File attachment = null;
             if (reader.Read())
             {
@@ -320,7 +320,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@emission"].Value = DbValueConverter.getDbValueFromDateTimeNullable(demo.Emission);
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             List<Measure> measures = new List<Measure>();
             while (reader.Read())
             {
@@ -372,7 +372,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@emission"].Value = DbValueConverter.getDbValueFromDateTimeNullable(demo.Emission);
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             List<Measure> measures = new List<Measure>();
             while (reader.Read())
             {
@@ -424,7 +424,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@type"].Value = DbValueConverter.getDbValueFromString(commaseparatedtype);
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             List<Measure> measures = new List<Measure>();
             while (reader.Read())
             {
@@ -484,7 +484,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@type"].Value = DbValueConverter.getDbValueFromString(commaseparatedtype);
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             List<Measure> measures = new List<Measure>();
             while (reader.Read())
             {
@@ -525,7 +525,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@att_type"].Value = System.DBNull.Value;
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             // Any groups already on demo are replaced, not merged.
             demo.AttachmentGroups = new List<Group>();
             while (reader.Read())
@@ -562,7 +562,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@att_type"].Value = DbValueConverter.getDbValueFromInt(demo.Type);
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             List<Group> groups = new List<Group>();
             while (reader.Read())
             {
@@ -592,7 +592,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@id_group"].Value = DbValueConverter.getDbValueFromDecimalNullable(grp.Id);
 
             // Execute Command       
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             // Any attachments already on grp are replaced by the rows just read.
             grp.GroupAttachments = new List<Attachment>();
             while (reader.Read())
@@ -624,7 +624,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@id_group"].Value = DbValueConverter.getDbValueFromDecimalNullable(att.Group.Id);
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             // A fresh list is built, so the caller's group is not changed.
             List<Attachment> attachments = new List<Attachment>();
             while (reader.Read())
@@ -661,7 +661,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@id_att"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             // Existing files on demo are replaced. Each file's Attachment holds only the id from
             // the row.
             demo.AttachmentFiles = new List<File>();
@@ -1008,7 +1008,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@filter"].Value = DbValueConverter.getDbValueFromString(demo.Notes);
 
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             List<string> list = new List<string>();
             while (reader.Read())
             {
@@ -1150,7 +1150,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@resourceid"].Value = resourceid;
                         
             // Execute Command
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
             // The answer depends only on whether at least one row comes back. No column is read.
             bool read = false;
             if (reader.Read())

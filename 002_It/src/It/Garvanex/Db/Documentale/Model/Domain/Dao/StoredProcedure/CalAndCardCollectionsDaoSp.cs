@@ -138,7 +138,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@calandcard"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Owner.Id);
             command.Parameters["@type"].Value = DbValueConverter.getDbValueFromInt(demo.Type);
 
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
 
             List<Collection> listDemo = new List<Collection>();
 
@@ -171,7 +171,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters.Add("@collection_id", SqlDbType.Decimal);
             command.Parameters["@collection_id"].Value = DbValueConverter.getDbValueFromDecimalNullable(c.Id);
 
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
 
             Collection collection = null;
 

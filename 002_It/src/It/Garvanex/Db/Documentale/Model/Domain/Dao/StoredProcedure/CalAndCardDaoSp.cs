@@ -43,7 +43,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters.Add("@calandcard_id", SqlDbType.Decimal);
             command.Parameters["@calandcard_id"].Value = DbValueConverter.getDbValueFromDecimalNullable(c.Id);
 
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
 
             CalAndCard calendar = null;
 
@@ -71,7 +71,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters.Add("@user_id", SqlDbType.Decimal);
             command.Parameters["@user_id"].Value = DbValueConverter.getDbValueFromDecimalNullable(u.Id);
 
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
 
             CalAndCard calendar = null;
 
@@ -192,7 +192,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@user"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.User.Id);
             command.Parameters["@username"].Value = DbValueConverter.getDbValueFromString(demo.Username);
 
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
 
             List<CalAndCard> listDemo = new List<CalAndCard>();
 

@@ -45,7 +45,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@resource_id"].Value = res.Id;		
             command.CommandType = CommandType.StoredProcedure;
 
-            SqlDataReader reader = command.ExecuteReader();
+            using SqlDataReader reader = command.ExecuteReader();
 
             Feed demo = null;
 

@@ -42,7 +42,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
             cmd.Parameters["@Id_Resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.IdRisorsa);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             Pay obj = null;
 
             if (reader.Read())
@@ -94,7 +94,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             // step with the PayStatus enum values.
             cmd.Parameters["@Stato_Pay"].Value = DbValueConverter.getDbValueFromInt((int)demo.Payment.Stato);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             PayAttachment obj = null;
 
             if (reader.Read())
@@ -142,7 +142,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Stato"].Value = DbValueConverter.getDbValueFromInt((int)demo.Stato);
             cmd.Parameters["@Inserimento"].Value = DbValueConverter.getDbValueFromDateTime(demo.Inserimento);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             List<Pay> list = new List<Pay>();
 
             while (reader.Read())
@@ -180,7 +180,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Inserimento"].Value = DbValueConverter.getDbValueFromDateTime(demo.Inserimento);
 
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             List<Pay> list = new List<Pay>();
 
             while (reader.Read())
@@ -213,7 +213,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Stato"].Value = DbValueConverter.getDbValueFromString(commaseparatedstatus);
             cmd.Parameters["@Tipo"].Value = DbValueConverter.getDbValueFromString(commaseparatedtype);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             List<Pay> list = new List<Pay>();
 
             while (reader.Read())
@@ -248,7 +248,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Stato"].Value = DbValueConverter.getDbValueFromString(commaseparatedstatus);
             cmd.Parameters["@Tipo"].Value = DbValueConverter.getDbValueFromString(commaseparatedtype);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             List<Pay> list = new List<Pay>();
 
             Pay obj;
@@ -284,7 +284,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Stato"].Value = DbValueConverter.getDbValueFromString(commaseparatedstatus);
             cmd.Parameters["@Tipo"].Value = DbValueConverter.getDbValueFromString(commaseparatedtype);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             List<Pay> list = new List<Pay>();
 
             Pay obj;
@@ -310,7 +310,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Id_Pay"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
             cmd.Parameters["@Att_Type"].Value = DBNull.Value;
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             // demo.Attachments is replaced with a fresh list on every call, so attachments already
             // held in memory are discarded.
             demo.Attachments = new List<PayAttachment>();
@@ -343,7 +343,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             // att.Tipo. The other overload passes a null type.
             cmd.Parameters["@Att_Type"].Value = DbValueConverter.getDbValueFromInt((int)att.Tipo);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             List<PayAttachment> atts = new List<PayAttachment>();
 
             while (reader.Read())
@@ -373,7 +373,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
                 cmd.Parameters.Add("@Id_Att", SqlDbType.Decimal);
 
                 cmd.Parameters["@Id_Att"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
                 // On each query the Files list is replaced, not appended to. Calling this twice on
                 // the same attachment therefore does not duplicate files.
                 demo.Files = new List<PayAttachmentFile>();
@@ -623,7 +623,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             // demo.Note is reused as the text filter for the office list.
             cmd.Parameters["@Filtro"].Value = DbValueConverter.getDbValueFromString(demo.Note, true);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             List<string> list = new List<string>();
 
             // Each row gives one office name, and duplicates are kept if the procedure returns
@@ -653,7 +653,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Ufficio"].Value = DbValueConverter.getDbValueFromString(demo.UfficioProcedimento, true);
             cmd.Parameters["@Filtro"].Value = DbValueConverter.getDbValueFromString(demo.Note, true);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             List<string> list = new List<string>();
 
             while (reader.Read())
@@ -684,7 +684,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Filtro"].Value = DbValueConverter.getDbValueFromString(demo.Note, true);
             cmd.Parameters["@Tipo"].Value = DBNull.Value;
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             Dictionary<string, string> list = new Dictionary<string, string>();
 
             while (reader.Read())
@@ -718,7 +718,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Filtro"].Value = DbValueConverter.getDbValueFromString(demo.Note, true);
             cmd.Parameters["@Tipo"].Value = DbValueConverter.getDbValueFromString(commaseparatedtype);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             Dictionary<string, string> list = new Dictionary<string, string>();
 
             while (reader.Read())
@@ -792,7 +792,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
             cmd.Parameters["@Id_Resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.IdRisorsa);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             PayToEmployeeOrConsultant obj = null;
 
             if (reader.Read())
@@ -837,7 +837,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@docid"].Value = docid;
             cmd.Parameters["@resourceid"].Value = resourceid;
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             bool found = false;
 
             if (reader.Read())

@@ -71,7 +71,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
 
             // Execute
             UserTemporary result = null;
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             if (reader.Read()) result = CompileUserTemporaryFromReader(reader);
 
             // Reader Close
@@ -96,7 +96,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
 
             // Execute
             List<UserTemporary> result = new List<UserTemporary>();
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             while (reader.Read()) result.Add(CompileUserTemporaryFromReader(reader));
 
             // Reader Close

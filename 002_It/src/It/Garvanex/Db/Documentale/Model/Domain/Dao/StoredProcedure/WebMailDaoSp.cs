@@ -33,7 +33,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@WebMail_Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(wm.Id);
 
             WebMail webMail = null;
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             if (reader.Read())
             {
                 webMail = CompileWebMailFromReader(reader, true);
@@ -63,7 +63,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Resource_Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(res.Id);
 
             WebMail webMail = null;
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             if (reader.Read())
             {
                 webMail = CompileWebMailFromReader(reader, true);
@@ -149,7 +149,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Resource.Id);
             cmd.Parameters["@WebMail"].Value = DbValueConverter.getDbValueFromString(demo.Email);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
 
             List<WebMail> webMailList = new List<WebMail>();
             while (reader.Read())
@@ -180,7 +180,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@User"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.User.Id);
             cmd.Parameters["@Resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Resource.Id);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
 
             List<WebMail> webMailList = new List<WebMail>();
             while (reader.Read())

@@ -77,7 +77,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm{
             c.Parameters["@id_group"].Value = DbValueConverter.getDbValueFromDecimalNullable(group.Id);
             c.Parameters["@id_father"].Value = DbValueConverter.getDbValueFromDecimalNullable(group.IdOwner);
 
-            SqlDataReader reader = c.ExecuteReader();
+            using SqlDataReader reader = c.ExecuteReader();
             IAttachmentGroup result = null;
 
             // Only the first row is used; any further rows returned by the procedure are ignored,
@@ -102,7 +102,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm{
             c.Parameters["@id_group"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.IdGroup);
             c.Parameters["@id_att"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
 
-            SqlDataReader reader = c.ExecuteReader();
+            using SqlDataReader reader = c.ExecuteReader();
             IAttachment result = null;
 
             // A missing attachment gives null rather than an exception.
@@ -133,7 +133,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm{
             // list different groups for the same owner id.
             c.Parameters["@type_father"].Value = DbValueConverter.getDbValueFromDecimalNullable(FatherType);
 
-            SqlDataReader reader = c.ExecuteReader();
+            using SqlDataReader reader = c.ExecuteReader();
             var groups = new List<IAttachmentGroup>();
 
             while (reader.Read()){
@@ -161,7 +161,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm{
             c.Parameters.Add("@id_group", System.Data.SqlDbType.Decimal);
             c.Parameters["@id_group"].Value = DbValueConverter.getDbValueFromDecimalNullable(grp.Id);
 
-            SqlDataReader reader = c.ExecuteReader();
+            using SqlDataReader reader = c.ExecuteReader();
             List<IAttachment> attachments = new List<IAttachment>();
 
             while (reader.Read()){
@@ -192,7 +192,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm{
             c.Parameters.Add("@id_att", System.Data.SqlDbType.Decimal);
             c.Parameters["@id_att"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
 
-            SqlDataReader reader = c.ExecuteReader();
+            using SqlDataReader reader = c.ExecuteReader();
             List<IAttachmentFile> files = new List<IAttachmentFile>();
 
             while (reader.Read()){
@@ -313,7 +313,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm{
             c.Parameters["@id_file"].Value = DbValueConverter.getDbValueFromDecimalNullable(file.Id);
             c.Parameters["@status_file"].Value = DbValueConverter.getDbValueFromInt((int) file.Status);
 
-            SqlDataReader reader = c.ExecuteReader();
+            using SqlDataReader reader = c.ExecuteReader();
             File loaded = null;
             if (reader.Read()){
                 loaded = CompileFileFromReader(reader, false);

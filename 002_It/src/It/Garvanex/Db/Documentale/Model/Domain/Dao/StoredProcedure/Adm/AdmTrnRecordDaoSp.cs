@@ -34,7 +34,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             cmd.Parameters["@id_resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Resource.Id);
 
             Record record = null;
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             if (reader.Read())
             {
                 // Compile from reader
@@ -145,7 +145,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             cmd.Parameters["@id_measure"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
             cmd.Parameters["@att_type"].Value = DBNull.Value;
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             List<Group> attachmentGroups = new List<Group>();
             while (reader.Read())
             {
@@ -174,7 +174,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             cmd.Parameters["@id_measure"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Father);
             cmd.Parameters["@att_type"].Value = DbValueConverter.getDbValueFromInt(demo.Type);
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             List<Group> attachmentGroups = new List<Group>();
             while (reader.Read())
             {
@@ -207,7 +207,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             cmd.Parameters["@docid"].Value = docid;
             cmd.Parameters["@resourceid"].Value = resourceid;
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            using SqlDataReader reader = cmd.ExecuteReader();
             bool res = false;
             if (reader.Read())
             {

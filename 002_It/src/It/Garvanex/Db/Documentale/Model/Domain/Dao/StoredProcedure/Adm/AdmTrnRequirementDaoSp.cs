@@ -45,7 +45,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
                 // The reader is opened on the shared connection. It must be closed before another
                 // command runs there, because the connection is not shown enabling multiple active
                 // result sets.
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -84,7 +84,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
                 cmd.Parameters["@resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(res.Id);
                             
 
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -132,7 +132,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
                 cmd.Parameters["@disabled"].Value = DbValueConverter.getDbValueFromBooleanNullable(pivot.Disabilitato);
                             
 
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -167,7 +167,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
                 cmd.Parameters["@codice"].Value =  DbValueConverter.getDbValueFromString(pivot.Codice);
                             
 
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -204,7 +204,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
                 cmd.Parameters["@Codice"].Value =  DbValueConverter.getDbValueFromString(pivot.Codice);
                             
 
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
 
                 // Only the first row is used, and null is returned when there are none, as the
                 // existing note says.
@@ -437,7 +437,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
                 cmd.Parameters["@codice"].Value =  DbValueConverter.getDbValueFromString(pivot.Requirement.Codice);
                             
 
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -484,7 +484,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
                 cmd.Parameters["@codice"].Value =  DbValueConverter.getDbValueFromString(pivot.Requirement.Codice);
                             
 
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -533,7 +533,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
                 cmd.Parameters["@codice"].Value =  DbValueConverter.getDbValueFromString(pivot.Requirement.Codice);
                             
 
-                SqlDataReader reader = cmd.ExecuteReader();
+                using SqlDataReader reader = cmd.ExecuteReader();
 
                 // Only the first row is used; any further rows returned by the procedure are
                 // ignored. Unlike Find, the nested Requirement here carries only its code.

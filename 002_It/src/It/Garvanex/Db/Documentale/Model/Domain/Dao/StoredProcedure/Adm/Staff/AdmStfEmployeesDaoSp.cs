@@ -47,7 +47,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff 
 			// The reader is closed before returning so the connection is free for the next
 			// command; the role and pay lists in LoadAll depend on this, since they reuse the same
 			// connection.
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 			Member demom = null;
 			if (reader.Read()) {
 				demom = CompileMemberFromReader(reader, false);
@@ -72,7 +72,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff 
 			cmd.Parameters["@id_record"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Record.Id);
 			cmd.Parameters["@id_resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Record.Resource.Id);
 
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 			RecordOfStaffMember rcdm = null;
 			if (reader.Read()) {
 				rcdm = CompileRecordFromReader(reader, false);
@@ -110,7 +110,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff 
 			cmd.Parameters.Add("@id_member", SqlDbType.Decimal);
 			cmd.Parameters["@id_member"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
 
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 			while (reader.Read()) {
 				Role demor = CompileRoleFromReader(reader, false);
 				roleList.Add(demor);
@@ -130,7 +130,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff 
 			cmd.Parameters.Add("@id_member", SqlDbType.Decimal);
 			cmd.Parameters["@id_member"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
 
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 			while (reader.Read()) {
 				Renumeration demor = CompileRenumerationFromReader(reader, false);
 				renList.Add(demor);
@@ -210,7 +210,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff 
 			cmd.Parameters["@surname"].Value = DbValueConverter.getDbValueFromString(demo.Employee.Surname);
 			cmd.Parameters["@status"].Value = DbValueConverter.getDbValueFromString(commaseparatedstatus);
 
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 			List<RecordOfStaffMember> member = new List<RecordOfStaffMember>();
 			while (reader.Read()) {
 				RecordOfStaffMember rcd = CompileRecordFromReader(reader, false);
@@ -243,7 +243,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff 
 			cmd.Parameters["@status"].Value = DbValueConverter.getDbValueFromString(commaseparatedstatus);
 			cmd.Parameters["@type"].Value = DbValueConverter.getDbValueFromString(commaseparatedtype);
 
-			SqlDataReader reader = cmd.ExecuteReader();
+			using SqlDataReader reader = cmd.ExecuteReader();
 			List<RecordOfStaffMember> member = new List<RecordOfStaffMember>();
 			while (reader.Read()) {
 				RecordOfStaffMember rcd = CompileRecordFromReader(reader, false);

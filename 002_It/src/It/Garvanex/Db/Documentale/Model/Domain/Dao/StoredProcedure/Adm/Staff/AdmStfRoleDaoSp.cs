@@ -119,7 +119,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff
 
 			// The reader is only closed on the success path; an exception while reading leaves it
 			// open on the shared connection.
-			SqlDataReader reader = command.ExecuteReader();
+			using SqlDataReader reader = command.ExecuteReader();
 
 			List<string> listDemo = new List<string>();
 
@@ -147,7 +147,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff
 			command.Parameters["@office"].Value = DbValueConverter.getDbValueFromString(dsc);
 			command.Parameters["@filter"].Value = DbValueConverter.getDbValueFromString(filter);
 
-			SqlDataReader reader = command.ExecuteReader();
+			using SqlDataReader reader = command.ExecuteReader();
 
 			List<string> listDemo = new List<string>();
 
