@@ -92,7 +92,7 @@ namespace It.Garvanex.Helper.Dao.Sql
             if (fieldvalue.HasValue)
                 return fieldvalue.Value ? "true" : "false";
 
-            return (object)DBNull.Value;
+            return DBNull.Value;
         }
 
         /// <summary>
