@@ -12,264 +12,264 @@ namespace Intranet.Model.Domain.Auth {
         //
         // Dati relativi al login.
         //
-        private decimal hz;
-        private string ia;
+        private decimal _Id;
+        private string _Username;
         /// <summary>Codice fiscale dell'utente.</summary>
-        private string ib;
-        private string ic;
-        private string ie;
-        private string ig;
-        private string ih;
+        private string _FiscalCode;
+        private string _Email;
+        private string _Password;
+        private string _Question;
+        private string _Answer;
         /// <summary>
         /// These DateTime fields default to DateTime.MinValue unless set; only LastUsernameChange
         /// is nullable and can be null.
         /// </summary>
-        private DateTime ii;
-        private DateTime ij;
-        private DateTime ik;
-        private DateTime il;
-        private DateTime im;
-        private DateTime? io;
-        private bool ip;
-        private bool iq;
-        private bool ir;
-        private bool it;
-        private string iu;
-        private int iv;
-        private DateTime iw;
-        private int ix;
-        private DateTime iy;
+        private DateTime _DateCreated;
+        private DateTime _LastLogin;
+        private DateTime _LastActivity;
+        private DateTime _LastPasswordChange;
+        private DateTime _LastLockout;
+        private DateTime? _LastUsernameChange;
+        private bool _Approved;
+        private bool _Disabled;
+        private bool _DisableUsernameChange;
+        private bool _IsGarvanex;
+        private string _Comment;
+        private int _FailurePasswordAttempt;
+        private DateTime _FailurePasswordAttemptWindowStart;
+        private int _FailureAnswerAttempt;
+        private DateTime _FailureAnswerAttemptWindowStart;
         /// <summary>
         /// Permissions is not initialised by the constructor, so it stays null until assigned.
         /// </summary>
-        private List<Permission> iz;
-        private Resource ja;
-        private Anagrafica jb;
+        private List<Permission> _Permissions;
+        private Resource _Resource;
+        private Anagrafica _DatiAnagrafici;
         public decimal Id {
             get {
-                return this.hz;
+                return this._Id;
             }
             set {
-                this.hz = value;
+                this._Id = value;
             }
         }
 
         /// <summary>Username dell'utente.</summary>
         public string Username {
             get {
-                return this.ia;
+                return this._Username;
             }
             set {
-                this.ia = value;
+                this._Username = value;
             }
         }
 
         /// <summary>Codice fiscale dell'utente.</summary>
         public string FiscalCode {
             get {
-                return this.ib;
+                return this._FiscalCode;
             }
             set {
-                this.ib = value;
+                this._FiscalCode = value;
             }
         }
 
         public string Email {
             get {
-                return this.ic;
+                return this._Email;
             }
             set {
-                this.ic = value;
+                this._Email = value;
             }
         }
 
         public string Password {
             get {
-                return this.ie;
+                return this._Password;
             }
             set {
-                this.ie = value;
+                this._Password = value;
             }
         }
 
         public string Question {
             get {
-                return this.ig;
+                return this._Question;
             }
             set {
-                this.ig = value;
+                this._Question = value;
             }
         }
 
         public string Answer {
             get {
-                return this.ih;
+                return this._Answer;
             }
             set {
-                this.ih = value;
+                this._Answer = value;
             }
         }
 
         public DateTime DateCreated {
             get {
-                return this.ii;
+                return this._DateCreated;
             }
             set {
-                this.ii = value;
+                this._DateCreated = value;
             }
         }
 
         public DateTime LastLogin {
             get {
-                return this.ij;
+                return this._LastLogin;
             }
             set {
-                this.ij = value;
+                this._LastLogin = value;
             }
         }
 
         public DateTime LastActivity {
             get {
-                return this.ik;
+                return this._LastActivity;
             }
             set {
-                this.ik = value;
+                this._LastActivity = value;
             }
         }
 
         public DateTime LastPasswordChange {
             get {
-                return this.il;
+                return this._LastPasswordChange;
             }
             set {
-                this.il = value;
+                this._LastPasswordChange = value;
             }
         }
 
         public DateTime LastLockout {
             get {
-                return this.im;
+                return this._LastLockout;
             }
             set {
-                this.im = value;
+                this._LastLockout = value;
             }
         }
 
         public DateTime? LastUsernameChange {
             get {
-                return this.io;
+                return this._LastUsernameChange;
             }
             set {
-                this.io = value;
+                this._LastUsernameChange = value;
             }
         }
 
         public bool Approved {
             get {
-                return this.ip;
+                return this._Approved;
             }
             set {
-                this.ip = value;
+                this._Approved = value;
             }
         }
 
         public bool Disabled {
             get {
-                return this.iq;
+                return this._Disabled;
             }
             set {
-                this.iq = value;
+                this._Disabled = value;
             }
         }
 
         public bool DisableUsernameChange {
             get {
-                return this.ir;
+                return this._DisableUsernameChange;
             }
             set {
-                this.ir = value;
+                this._DisableUsernameChange = value;
             }
         }
 
         public bool IsGarvanex {
             get {
-                return this.it;
+                return this._IsGarvanex;
             }
             set {
-                this.it = value;
+                this._IsGarvanex = value;
             }
         }
 
         public string Comment {
             get {
-                return this.iu;
+                return this._Comment;
             }
             set {
-                this.iu = value;
+                this._Comment = value;
             }
         }
 
         public int FailurePasswordAttempt {
             get {
-                return this.iv;
+                return this._FailurePasswordAttempt;
             }
             set {
-                this.iv = value;
+                this._FailurePasswordAttempt = value;
             }
         }
 
         public DateTime FailurePasswordAttemptWindowStart {
             get {
-                return this.iw;
+                return this._FailurePasswordAttemptWindowStart;
             }
             set {
-                this.iw = value;
+                this._FailurePasswordAttemptWindowStart = value;
             }
         }
 
         public int FailureAnswerAttempt {
             get {
-                return this.ix;
+                return this._FailureAnswerAttempt;
             }
             set {
-                this.ix = value;
+                this._FailureAnswerAttempt = value;
             }
         }
 
         public DateTime FailureAnswerAttemptWindowStart {
             get {
-                return this.iy;
+                return this._FailureAnswerAttemptWindowStart;
             }
             set {
-                this.iy = value;
+                this._FailureAnswerAttemptWindowStart = value;
             }
         }
 
         public List<Permission> Permissions {
             get {
-                return this.iz;
+                return this._Permissions;
             }
             set {
-                this.iz = value;
+                this._Permissions = value;
             }
         }
 
         /// <summary>Risorsa associata all'utente.</summary>
         public Resource Resource {
             get {
-                return this.ja;
+                return this._Resource;
             }
             set {
-                this.ja = value;
+                this._Resource = value;
             }
         }
 
         public Anagrafica DatiAnagrafici {
             get {
-                return this.jb;
+                return this._DatiAnagrafici;
             }
             set {
-                this.jb = value;
+                this._DatiAnagrafici = value;
             }
 
         }

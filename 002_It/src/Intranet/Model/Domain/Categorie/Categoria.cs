@@ -10,22 +10,22 @@ namespace Intranet.Model.Domain.Categorie {
     [Serializable]
     public class Categoria : IdDenoDesc {
         #region PROPERTIES
-        private string jf;
-        private decimal jg;
+        private string _CodiceGerarchia;
+        private decimal _IdPadre;
         public string CodiceGerarchia {
             get {
-                return this.jf;
+                return this._CodiceGerarchia;
             }
             set {
-                this.jf = value;
+                this._CodiceGerarchia = value;
             }
         }
         public decimal IdPadre {
             get {
-                return this.jg;
+                return this._IdPadre;
             }
             set {
-                this.jg = value;
+                this._IdPadre = value;
             }
         }
         #endregion

@@ -5,31 +5,31 @@ namespace Intranet.Model.Domain.Categorie {
     /// </summary>
     public class GruppoCategorie {
         #region PROPERTIES
-        private decimal jh;
+        private decimal _Id;
         public decimal Id {
             get {
-                return this.jh;
+                return this._Id;
             }
             set {
-                this.jh = value;
+                this._Id = value;
             }
         }
-        private string ji;
+        private string _Denominazione;
         public string Denominazione {
             get {
-                return this.ji;
+                return this._Denominazione;
             }
             set {
-                this.ji = value;
+                this._Denominazione = value;
             }
         }
-        private string jj;
+        private string _Descrizione;
         public string Descrizione {
             get {
-                return this.jj;
+                return this._Descrizione;
             }
             set {
-                this.jj = value;
+                this._Descrizione = value;
             }
         }
         #endregion

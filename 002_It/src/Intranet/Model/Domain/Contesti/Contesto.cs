@@ -6,28 +6,28 @@ namespace Intranet.Model.Domain.Contesti
     public class Contesto
     {
         #region PROPERTIES
-        private decimal jk;
-        private string jl;
-        private string jm;
-        private string jn;
+        private decimal _Id;
+        private string _Denominazione;
+        private string _Website;
+        private string _WebsiteAlias;
         public decimal Id{
-            get{ return jk; }
-            set{ jk = value; }
+            get{ return _Id; }
+            set{ _Id = value; }
         }
         public string Denominazione
         {
-            get { return jl; }
-            set { jl = value; }
+            get { return _Denominazione; }
+            set { _Denominazione = value; }
         }
         public string Website
         {
-            get { return jm ; }
-            set { jm = value; }
+            get { return _Website ; }
+            set { _Website = value; }
         }
         public string WebsiteAlias
         {
-            get { return jn ; }
-            set { jn = value; }
+            get { return _WebsiteAlias ; }
+            set { _WebsiteAlias = value; }
         }
         #endregion
     }

@@ -7,22 +7,22 @@ namespace Intranet.Model.View.Commons {
     [Serializable]
     public class IdDeno {
         #region PROPERTIES
-        private decimal jc;
-        private string jd;
+        private decimal _Id;
+        private string _Denominazione;
         public decimal Id {
             get {
-                return jc;
+                return _Id;
             }
             set {
-                this.jc = value;
+                this._Id = value;
             }
         }
         public string Denominazione {
             get {
-                return jd;
+                return _Denominazione;
             }
             set {
-                this.jd = value;
+                this._Denominazione = value;
             }
         }
         #endregion

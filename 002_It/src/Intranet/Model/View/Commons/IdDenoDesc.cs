@@ -7,13 +7,13 @@ namespace Intranet.Model.View.Commons {
     [Serializable]
     public class IdDenoDesc : IdDeno {
         #region PROPERTIES
-        private string je;
+        private string _Descrizione;
         public string Descrizione {
             get {
-                return je;
+                return _Descrizione;
             }
             set {
-                this.je = value;
+                this._Descrizione = value;
             }
         }
         #endregion

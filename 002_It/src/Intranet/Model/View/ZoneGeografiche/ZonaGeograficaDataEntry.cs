@@ -15,7 +15,7 @@ namespace Intranet.Model.View.ZoneGeografiche
         /// Backing field for IsInsert. As a bool it starts false, so a new instance counts as
         /// marked for update or delete until IsInsert is set to true.
         /// </summary>
-        private bool mz;
+        private bool _IsInsert;
 
         /// <summary>
         /// Valorizzato ad vero se l'oggetto e' stato marcato per inserimento,
@@ -28,11 +28,11 @@ namespace Intranet.Model.View.ZoneGeografiche
         {
             get
             {
-                return this.mz;
+                return this._IsInsert;
             }
             set
             {
-                this.mz = value;
+                this._IsInsert = value;
             }
         }
     }
