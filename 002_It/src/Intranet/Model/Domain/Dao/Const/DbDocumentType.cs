@@ -12,7 +12,7 @@ namespace Intranet.Model.Domain.Dao.Const
     public class DbDocumentType
     {
         /// <summary>
-        /// The enum values must match the ids used in the getAll lists below, 122 to 128.
+        /// Ids of the "Documenti Tipo" rows, 122 to 128; the getAll lists below are built from them.
         /// </summary>
         public enum PressAndCoModules {
             RassegnaStampaTecnicaPAL = 122,
@@ -35,22 +35,20 @@ namespace Intranet.Model.Domain.Dao.Const
         /// </summary>
         public static List<decimal> getAllPressType() {
             List<decimal> types=new List<decimal>();
-            // The same 122 and 123 values are repeated in each list; changing the enum alone will
-            // not update them.
-            types.Add(new decimal(122));//e1-Pubblica Amministrazione Locale
-            types.Add(new decimal(123));//e2-Locale
+            types.Add((decimal)PressAndCoModules.RassegnaStampaTecnicaPAL);//e1-Pubblica Amministrazione Locale
+            types.Add((decimal)PressAndCoModules.RassegnaStampaLocale);//e2-Locale
             return types;
         }
 
         public static List<decimal> getAllPALPressType() {
             List<decimal> types = new List<decimal>();
-            types.Add(new decimal(122));//e1-Pubblica Amministrazione Locale
+            types.Add((decimal)PressAndCoModules.RassegnaStampaTecnicaPAL);//e1-Pubblica Amministrazione Locale
             return types;
         }
 
         public static List<decimal> getAllLocalPressType() {
             List<decimal> types = new List<decimal>();
-            types.Add(new decimal(123));//e2-Locale
+            types.Add((decimal)PressAndCoModules.RassegnaStampaLocale);//e2-Locale
             return types;
         }
 
@@ -60,31 +58,31 @@ namespace Intranet.Model.Domain.Dao.Const
         /// </summary>
         public static List<decimal> getAllNewsType() {
             List<decimal> types = new List<decimal>();
-            types.Add(new decimal(124));
+            types.Add((decimal)PressAndCoModules.Redazionali);
             return types;
         }
 
         public static List<decimal> getAllNormativeReferencesType() {
             List<decimal> types = new List<decimal>();
-            types.Add(new decimal(125));
+            types.Add((decimal)PressAndCoModules.RiferimentiNormativi);
             return types;
         }
 
         public static List<decimal> getAllFundingOpportunitiesType() {
             List<decimal> types = new List<decimal>();
-            types.Add(new decimal(126));
+            types.Add((decimal)PressAndCoModules.Finanziamenti);
             return types;
         }
 
         public static List<decimal> getAllCoursesType() {
             List<decimal> types = new List<decimal>();
-            types.Add(new decimal(127));
+            types.Add((decimal)PressAndCoModules.Formazione);
             return types;
         }
 
         public static List<decimal> getAllReportingRegulationsType() {
             List<decimal> types = new List<decimal>();
-            types.Add(new decimal(128));
+            types.Add((decimal)PressAndCoModules.SegnalazioniNormative);
             return types;
         }
 

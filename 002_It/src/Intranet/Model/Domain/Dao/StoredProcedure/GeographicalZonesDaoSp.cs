@@ -196,8 +196,8 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
         /// <summary>
         /// Appends the children of each zone to the same list it was given and returns that list,
         /// so the caller's list is changed in place. Children come after all the input zones,
-        /// grouped in this order: regions, provinces, unions, administrative elements,
-        /// social-cultural elements.
+        /// grouped by the type of the zone they descend from, in this order: regions, provinces,
+        /// unions, administrative zones, social-cultural zones.
         /// </summary>
         public List<ZonaGeografica> LoadChilds(List<ZonaGeografica> list)
         {
@@ -210,18 +210,19 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 
             foreach (var item in list)
             {
-                // Only Tipo values 4, 3, 2, 6 and 7 are expanded. Any other type adds no children.
-                // Types 4 and 3 are expanded recursively with all = true, so a type 4 zone brings
-                // in its regions, their provinces and those provinces' unions.
-                if (item.Tipo == 4)
+                // Only regions, provinces, unions, administrative and social-cultural zones are
+                // expanded; any other type adds no children. Regions and provinces are expanded
+                // recursively with all = true, so a region brings in its provinces, their unions
+                // and those unions' municipalities.
+                if (item.Tipo == (int)TypeOfZones.Regioni)
                     listReg.AddRange(ListRegionChild(item, true));
-                else if (item.Tipo == 3)
+                else if (item.Tipo == (int)TypeOfZones.Province)
                     listProv.AddRange(ListProvinceChild(item, true));
-                else if (item.Tipo == 2)
+                else if (item.Tipo == (int)TypeOfZones.Unioni)
                     listUnion.AddRange(ListUnionChild(item));
-                else if (item.Tipo == 6)
+                else if (item.Tipo == (int)TypeOfZones.Amministrative)
                     listAdm.AddRange(ListAdministrativeElement(item));
-                else if (item.Tipo == 7)
+                else if (item.Tipo == (int)TypeOfZones.Socio_Culturali)
                     listSoc.AddRange(ListSocialCulturalElement(item));
             }
 
@@ -346,14 +347,14 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 }
                 m_Reader.Close();
 
-                // When all is false, only the direct region children are returned.
+                // When all is false, only the region's direct children (its provinces) are returned.
                 if (all)
                 {
                     // The loop runs over a ToArray snapshot because AddRange grows
                     // listZonaGeografica inside the loop, and enumerating the live list would
-                    // throw. Only the regions read from the procedure are expanded, not the
-                    // provinces appended here. The result holds all regions first, then each
-                    // region's provinces followed by their unions.
+                    // throw. Only the provinces read from the procedure are expanded, not the
+                    // zones appended here. The result holds all provinces first, then each
+                    // province's unions followed by their municipalities.
                     foreach (var z in listZonaGeografica.ToArray())
                     {
                         listZonaGeografica.AddRange(ListProvinceChild(z, true));
@@ -397,12 +398,12 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 }
                 m_Reader.Close();
 
-                // When all is false, only the direct province children are returned.
+                // When all is false, only the province's direct children (its unions) are returned.
                 if (all)
                 {
-                    // The loop uses a snapshot for the same reason as in ListRegionChild. Only
-                    // provinces are expanded into unions, and the unions are appended after every
-                    // province.
+                    // The loop uses a snapshot for the same reason as in ListRegionChild. Only the
+                    // unions read from the procedure are expanded into their municipalities, which
+                    // are appended after all the unions.
                     foreach (var z in listZonaGeografica.ToArray())
                     {
                         listZonaGeografica.AddRange(ListUnionChild(z));
@@ -421,7 +422,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
         /// </summary>
         public List<ZonaGeografica> ListUnionChild(ZonaGeografica zg)
         {
-            // Unions are a leaf level: no recursion follows them.
+            // The municipalities returned are the leaf level: no recursion follows them.
             return List(zg, "SP_PROFILE_ZoneGeografiche_Union_Child_LIST");
         }
 

@@ -64,11 +64,11 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Administrative.Measures
         }
 
         /// <summary>
-        /// Always reads as the zero ElementStatus; assigned values are discarded.
+        /// Always reads as ElementStatus.NotSet; assigned values are discarded.
         /// </summary>
         public virtual ElementStatus Status
         {
-            get { return 0; }
+            get { return ElementStatus.NotSet; }
             set { }
         }
 

@@ -53,11 +53,11 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Administrative.Measures
         }
 
         /// <summary>
-        /// Always reads as the zero ElementStatus; set is ignored.
+        /// Always reads as ElementStatus.NotSet; set is ignored.
         /// </summary>
         public virtual ElementStatus Status
         {
-            get { return 0; }
+            get { return ElementStatus.NotSet; }
             set { }
         }
 

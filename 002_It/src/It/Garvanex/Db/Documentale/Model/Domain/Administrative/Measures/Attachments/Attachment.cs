@@ -53,8 +53,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Administrative.Measures.Attach
             // Files casts to and from this list. Starting empty means Files returns an empty list
             // instead of throwing.
             AttachmentFiles = new List<File>();
-            // The zero value of AttachmentStatus is the initial state.
-            Status = 0;
+            Status = AttachmentStatus.NotSet;
         }
     }
 }

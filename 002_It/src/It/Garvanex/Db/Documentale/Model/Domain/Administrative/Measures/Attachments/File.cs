@@ -40,7 +40,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Administrative.Measures.Attach
             // File builds an Attachment, which in turn builds a Group and a Measure.
             Attachment = new Attachment();
             Source = null;
-            Status = 0;
+            Status = AttachmentStatus.NotSet;
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Administrative.Measures.Attach
             Measure = new Measure();
             // Type exposes this enum as its Int32 value and casts any integer back unchecked.
             GroupType = AttachmentType.UnTyped;
-            Status = 0;
+            Status = AttachmentStatus.NotSet;
             // Attachments returns a new list on every read. Adding to that copy leaves
             // GroupAttachments unchanged, so assign Attachments or edit GroupAttachments directly.
             GroupAttachments = new List<Attachment>();

@@ -57,8 +57,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Administrative.Transparent.Att
             // Files casts to and from this list, so it must not be null. Updated is left null
             // until assigned.
             AttachmentFiles = new List<File>();
-            // The zero value of AttachmentStatus is the initial state.
-            Status = 0;
+            Status = AttachmentStatus.NotSet;
         }
     }
 }

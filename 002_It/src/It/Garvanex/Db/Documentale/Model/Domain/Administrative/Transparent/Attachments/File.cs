@@ -40,7 +40,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Administrative.Transparent.Att
             // File also builds an Attachment and its Group.
             Attachment = new Attachment();
             Source = null;
-            Status = 0;
+            Status = AttachmentStatus.NotSet;
         }
 
         /// <summary>
