@@ -6,7 +6,7 @@ namespace It.Garvanex.Db.Model.Domain.Dao
     public interface IElementsDao
     {
         IElementGroup LoadAll(IElementGroup group);
-        IElement LoadAll(IElement att);
+        IElement LoadAll(IElement element);
 
         /// <summary>
         /// Returns the child groups of the given group in the hierarchy.
@@ -15,12 +15,12 @@ namespace It.Garvanex.Db.Model.Domain.Dao
         List<IElement> Elements(IElementGroup grp);
 
         IElementGroup Save(IElementGroup group);
-        IElement Save(IElement att);
+        IElement Save(IElement element);
 
         /// <summary>
         /// Returns an int, for example the number of affected rows.
         /// </summary>
-        int DeleteElement(IElement att);
-        int DeleteGroup(IElementGroup att);
+        int DeleteElement(IElement element);
+        int DeleteGroup(IElementGroup group);
      }
 }

@@ -19,7 +19,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
         public IConnectionManager<SqlConnection, SqlTransaction> Db { get => db; set => db = value; }
 
         /// <summary>
-        /// Both the base class and Db keep the same manager instance.
+        /// Only Db keeps the manager; the base constructor does not store it.
         /// </summary>
         public BaseDaoSp(IConnectionManager<SqlConnection, SqlTransaction> reaper) : base(reaper)
         {
@@ -28,8 +28,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
         public BaseDaoSp(IConnectionReaper reaper)
             : base(reaper)
         {
-            // Throws InvalidCastException when the reaper does not also implement
-            // IConnectionManager for SqlConnection and SqlTransaction.
+            // The base constructor has already checked this cast, so it cannot fail here.
             this.Db = (IConnectionManager<SqlConnection, SqlTransaction>)reaper;
         }
         public List<IdDeno> ListIdDeno(string storedprocedure)

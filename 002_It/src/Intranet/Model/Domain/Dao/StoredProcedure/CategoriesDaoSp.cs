@@ -44,8 +44,8 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure {
             // Returns an empty list when the group has no categories.
             List<Categoria> categorie = new List<Categoria>();
             try {
-                // The command runs on the shared connection with no transaction, so it does not
-                // see uncommitted changes made through Db's transaction.
+                // No transaction is attached to the command, so it throws while Db has a
+                // transaction open on the shared connection.
                 SqlCommand Cmd = new SqlCommand("SP_DOC_Categorie_Gruppi_X_Categorie_LIST", Db.getConnection());
                 Cmd.Parameters.Add("@Id_Gruppo", SqlDbType.Decimal);
                 Cmd.Parameters["@Id_Gruppo"].Value = idGruppo;

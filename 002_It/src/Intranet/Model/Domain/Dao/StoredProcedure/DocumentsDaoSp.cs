@@ -17,8 +17,8 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
     public class DocumentsDaoSp : BaseDaoSp, IDocumentsDao
     {
         /// <summary>
-        /// Both constructors only hand the connection source to BaseDaoSp. Transaction handling
-        /// depends on which one was used.
+        /// Both constructors only hand the connection source to BaseDaoSp, which keeps it as Db
+        /// either way.
         /// </summary>
         public DocumentsDaoSp(IConnectionManager<SqlConnection, SqlTransaction> db)
             : base(db)
@@ -103,7 +103,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 cmd.Parameters["@Id_Documento"].Value = doc.Id;
                 // The relation filter is always NULL here, which is what makes this overload list
                 // all relations.
-                cmd.Parameters["@Id_Relazione"].Value = (object)DBNull.Value;
+                cmd.Parameters["@Id_Relazione"].Value = DBNull.Value;
 
                 using SqlDataReader reader = cmd.ExecuteReader();
                 while (reader.Read())
@@ -172,7 +172,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                     cmd.Parameters["@Relazioni"].Value = rel;
                 }
                 else
-                    cmd.Parameters["@Relazioni"].Value = (object)DBNull.Value;
+                    cmd.Parameters["@Relazioni"].Value = DBNull.Value;
 
                 using SqlDataReader reader = cmd.ExecuteReader();
                 while (reader.Read())
@@ -366,7 +366,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
         /// </summary>
         public List<ZonaGeografica> LoadZonesOfDocument(Documenti.Documento doc)
         {
-            List<ZonaGeografica> cats = new List<ZonaGeografica>();
+            List<ZonaGeografica> zones = new List<ZonaGeografica>();
             SqlCommand cmd = new SqlCommand("SP_DOC_Documenti_X_Zone_Geografiche_LIST", Db.getConnection());
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.Add("@Id_Documento", SqlDbType.Decimal);
@@ -378,10 +378,10 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                 decimal id = decimal.Parse(reader["Id"].ToString());
                 string nome = reader["Denominazione"].ToString();
                 string desc = reader["Descrizione"].ToString();
-                cats.Add(new ZonaGeografica { Id = id, Denominazione = nome, Descrizione = desc });
+                zones.Add(new ZonaGeografica { Id = id, Denominazione = nome, Descrizione = desc });
             }
             reader.Close();
-            return cats;
+            return zones;
         }
 
         /// <summary>

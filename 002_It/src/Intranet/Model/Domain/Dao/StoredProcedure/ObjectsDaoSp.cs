@@ -63,7 +63,7 @@ using Object = Intranet.Model.Domain.Objects.Object;
         /// <summary>
         /// Fills the given Text from the first row for its IdObject and returns the same instance.
         /// If there is no row, the text comes back unchanged. No transaction is passed, so this
-        /// read runs outside any open one.
+        /// read throws while Db has a transaction open on the connection.
         /// </summary>
         public Text LoadText(Text text)
         {

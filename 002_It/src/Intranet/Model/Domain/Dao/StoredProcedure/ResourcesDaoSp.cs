@@ -89,8 +89,8 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters.Add("@module_active", SqlDbType.SmallInt);
             cmd.Parameters.Add("@user_name", SqlDbType.NVarChar);
             cmd.Parameters["@module_id"].Value = mod.Id;
-            // The flag is sent as 1 or 0 in a SmallInt; 1 asks the procedure for active modules
-            // only.
+            // The flag is sent in a SmallInt as 1, or as NULL for false (getDbValueFromInt writes
+            // 0 as NULL); 1 asks the procedure for active modules only.
             cmd.Parameters["@module_active"].Value = DbValueConverter.getDbValueFromInt(onlyactive ? 1 : 0);
             cmd.Parameters["@user_name"].Value = usr.Username;
             cmd.CommandType = CommandType.StoredProcedure;

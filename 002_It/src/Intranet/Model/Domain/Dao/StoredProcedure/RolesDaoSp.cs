@@ -146,7 +146,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@Role_Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(p.Role.Id);
 			cmd.Parameters["@Resource_Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(p.Resource.Id);
 			cmd.Parameters["@Module_Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(p.Module.Id);
-			// The flag is sent as SmallInt 1 or 0, not as a bit. For example, true becomes 1.
+			// The flag is sent as SmallInt 1, or NULL for false (getDbValueFromInt writes 0 as NULL).
 			cmd.Parameters["@Module_Active"].Value = DbValueConverter.getDbValueFromInt(active ? 1 : 0);
 
 			cmd.Connection = Db.getConnection();
@@ -233,8 +233,8 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@Resource_Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(p.Resource.Id);
 			cmd.Parameters["@Module_Id"].Value = DbValueConverter.getDbValueFromDecimalNullable(p.Module.Id);
 			cmd.Parameters["@Module_Active"].Value = DbValueConverter.getDbValueFromInt(active ? 1 : 0);
-			// User flags become 1/0 filters for the procedure. With a fresh User, both are sent as
-			// 0.
+			// User flags become 1/NULL filters for the procedure (getDbValueFromInt writes 0 as
+			// NULL). With a fresh User, both are sent as NULL.
 			cmd.Parameters["@Add_Garvanex"].Value = DbValueConverter.getDbValueFromInt(p.User.IsGarvanex ? 1 : 0);
 			// Disabled is sent from the filter user, not read from the rows.
 			cmd.Parameters["@Add_Disabled"].Value = DbValueConverter.getDbValueFromInt(p.User.Disabled ? 1 : 0);
@@ -446,8 +446,8 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 			cmd.Parameters["@role_id"].Value = DbValueConverter.getDbValueFromDecimalNullable(p.Role.Id);
 			cmd.Parameters["@resource_id"].Value = DbValueConverter.getDbValueFromDecimalNullable(p.Resource.Id);
 			cmd.Parameters["@module_id"].Value = DbValueConverter.getDbValueFromDecimalNullable(p.Module.Id);
-			// A value of 1 asks for all modules, and 0 asks only for the associated ones, as the
-			// summary describes.
+			// A value of 1 asks for all modules, and NULL (false) asks only for the associated
+			// ones, as the summary describes.
 			cmd.Parameters["@module_return_all"].Value = DbValueConverter.getDbValueFromInt(allmodule ? 1 : 0);
 
 			cmd.Connection = Db.getConnection();
@@ -508,7 +508,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 		/// <returns>Restituisce la lista degli utenti</returns>	
 		public List<User> FindAndList(Permission p)
 		{
-			// Joins the current transaction, like the other FindAndList overloads.
+			// Joins the current transaction, like FindAndList(Role, User) and FindAndList(User, Resource).
 			SqlCommand cmd = new SqlCommand("SP_AUTHORIZATION_UsersInResourceAndInRole_LIST", Db.getConnection(), Db.getTransaction());
 			cmd.CommandType = CommandType.StoredProcedure;
 
@@ -659,7 +659,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 		private User CompileUserFromReader(SqlDataReader reader, bool withsecuritydata)
 		{
 			// Disabled goes through bool.Parse on the text of the column. Any value whose text is
-			// not "True" or "False" throws a FormatException.
+			// not "True" or "False" (in any letter case) throws a FormatException.
 			return new User()
 			{
 				Username = reader["Username"].ToString(),

@@ -49,8 +49,8 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             // ExecuteNonQuery returns the rows affected, so true means the procedure reported at
             // least one changed row. If the procedure suppresses row counts, the result is -1 and
             // this returns false.
-            int id = cmd.ExecuteNonQuery();
-            if (id > 0)
+            int rowsAffected = cmd.ExecuteNonQuery();
+            if (rowsAffected > 0)
                 return true;
             else
                 return false;
@@ -77,8 +77,8 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 
             // True only when the procedure reports at least one affected row. That requires the
             // username and current password to match whatever the procedure checks.
-            int id = cmd.ExecuteNonQuery();
-            if (id > 0)
+            int rowsAffected = cmd.ExecuteNonQuery();
+            if (rowsAffected > 0)
                 return true;
             else
                 return false;
@@ -145,13 +145,13 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@Disable_Username_Change"].Value = user.DisableUsernameChange;
             cmd.Parameters["@Last_Username_Change"].Value = DbValueConverter.getDbValueFromDateTimeNullable(user.LastUsernameChange);
 
-            int id = cmd.ExecuteNonQuery();
+            int rowsAffected = cmd.ExecuteNonQuery();
             // The procedure must always set @Id. A DBNull here becomes an empty string, and
             // decimal.Parse throws on it, even after the row was written.
             user.Id = decimal.Parse(outputParam.Value.ToString());
 
-            // This is the ExecuteNonQuery row count, not the new Id; the Id is only on user.Id.
-            return id;
+            // The new Id is only on user.Id.
+            return rowsAffected;
         }
 
         /// <summary>
@@ -184,9 +184,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             cmd.Parameters.Add("@Username", SqlDbType.NVarChar);
             cmd.Parameters["@Username"].Value = user.Username;
 
-            int id = cmd.ExecuteNonQuery();
-
-            return id;
+            return cmd.ExecuteNonQuery();
         }
 
         /// <summary>
@@ -272,7 +270,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             using SqlDataReader reader = cmd.ExecuteReader();//per la stored di database devo usare executereader visto che la stored restituisce un set di record.
             List<User> list = new List<User>();
             //Paging
-            int real = endIndex - startIndex;
+            int pageSize = endIndex - startIndex;
             int count = 0;
             while (reader.Read())
             {
@@ -283,7 +281,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 
                 // count counts every row read, kept or not, so the cut-off depends only on the
                 // order in which the procedure returns rows.
-                if (count < real)
+                if (count < pageSize)
                 {
                     User demo_ = CompileUserFromReader(reader, false);
                     list.Add(demo_);
@@ -322,7 +320,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
             using SqlDataReader reader = cmd.ExecuteReader();//per la stored di database devo usare executereader visto che la stored restituisce un set di record.
             List<User> list = new List<User>();
             //Paging
-            int real = endIndex - startIndex;             
+            int pageSize = endIndex - startIndex;             
             int count = 0;
             while (reader.Read())
             {
@@ -331,7 +329,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
                     totalRecords = int.Parse(reader["RowNumber"].ToString());
                 }
 
-                if (count < real)
+                if (count < pageSize)
                 {
                     User demo_ = CompileUserFromReader(reader, false);
                     list.Add(demo_);
@@ -599,16 +597,16 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure
 
         /// <summary>
         /// Shared by the password and answer failure counters; only the procedure name and the
-        /// counter fields differ. The id parameter carries the username, not the numeric Id.
+        /// counter fields differ.
         /// </summary>
-        private int UpdateFailureCounter(string storedprocedure, string id, int count, DateTime start)
+        private int UpdateFailureCounter(string storedprocedure, string username, int count, DateTime start)
         {
             SqlCommand cmd = new SqlCommand(storedprocedure, Db.getConnection(), Db.getTransaction());
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.Add("@Username", SqlDbType.NVarChar);
             cmd.Parameters.Add("@Count", SqlDbType.Int);
             cmd.Parameters.Add("@DateStart", SqlDbType.DateTime);
-            cmd.Parameters["@Username"].Value = DbValueConverter.getDbValueFromString(id);
+            cmd.Parameters["@Username"].Value = DbValueConverter.getDbValueFromString(username);
             cmd.Parameters["@Count"].Value = count;
             // The window start is passed through the converter, while @Count is sent as is.
             cmd.Parameters["@DateStart"].Value = DbValueConverter.getDbValueFromDateTime(start);

@@ -204,7 +204,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure.UnifiedView
             spObj.Parameters["@Id_Object"].Value = obj.Id;
             spObj.Parameters["@Title"].Value = obj.Title ?? (object)DBNull.Value;
             spObj.Parameters["@Abstract"].Value = obj.Abstract ?? (object)DBNull.Value;
-            spObj.Parameters["@Id_Type"].Value = (object)obj.Type ?? DBNull.Value;
+            spObj.Parameters["@Id_Type"].Value = obj.Type;
             spObj.Parameters["@Search_Keys"].Value = obj.SearchKeys ?? (object)DBNull.Value;
             spObj.Parameters["@Id_Relazione"].Value = doc.Oggetti[0].IdRelazione;
             // Only the first object in doc.Oggetti is saved. Any others are ignored.
@@ -493,7 +493,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure.UnifiedView
                     cmd.Parameters["@Sottotitolo"].Value = DBNull.Value;
                 // A text filter is sent only when doc is a DocumentoText that has a Text. Every
                 // other case sends null.
-                cmd.Parameters["@Text"].Value = (doc is DocumentoText) ? (((DocumentoText)doc).Text == null ? (object)DBNull.Value : ((DocumentoText)doc).Text.TextPlain) : (object)DBNull.Value;
+                cmd.Parameters["@Text"].Value = (doc is DocumentoText) ? (((DocumentoText)doc).Text == null ? (object)DBNull.Value : ((DocumentoText)doc).Text.TextPlain) : DBNull.Value;
 
                 //* Setting valori per i parametri di zona nelle risorse */
                 if (rzone == null || rzone.Count == 0)
@@ -828,7 +828,7 @@ namespace Intranet.Model.Domain.Dao.StoredProcedure.UnifiedView
             spObj.Parameters["@Importanza"].Value = doc.Oggetti[0].Importanza;
             spObj.Parameters["@Abstract"].Value = obj.Abstract ?? (object)DBNull.Value;
             spObj.Parameters["@Title"].Value = obj.Title ?? (object)DBNull.Value;
-            spObj.Parameters["@Id_Type"].Value = (object)obj.Type ?? DBNull.Value;
+            spObj.Parameters["@Id_Type"].Value = obj.Type;
             spObj.Parameters["@Search_Keys"].Value = obj.SearchKeys ?? (object)DBNull.Value;
             spObj.Parameters["@Text"].Value = doc.Text.TextPlain ?? (object)DBNull.Value;
             spObj.Parameters["@Text_Codified"].Value = doc.Text.TextCodified ?? (object)DBNull.Value;

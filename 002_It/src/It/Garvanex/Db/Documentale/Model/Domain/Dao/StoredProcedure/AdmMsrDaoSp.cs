@@ -224,7 +224,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             if (demo == null)
                 return demo;
 
-            // Loads files for each attachment
+            // Loads the attachment's files
             AttachmentFiles(demo);
             return demo;
         }
@@ -266,14 +266,14 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
 
             // Execute Command
             using SqlDataReader reader = command.ExecuteReader();
-            File attachment = null;
+            File file = null;
             if (reader.Read())
             {
-                attachment = CompileFileFromReader(reader, false);
+                file = CompileFileFromReader(reader, false);
             }
             // Close data reader
             reader.Close();
-            return attachment;
+            return file;
         }
 
         #endregion
@@ -303,8 +303,8 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters.Add("@status", SqlDbType.Int);
             command.Parameters.Add("@emission", SqlDbType.DateTime);
 
-            // The author id uses the non-nullable converter, so demo.Author must carry an id. The
-            // other ids are nullable filters.
+            // demo.Author must not be null. Its id goes through the non-nullable converter, which
+            // sends 0 as a database null, like the nullable ids below.
             command.Parameters["@id_author"].Value = DbValueConverter.getDbValueFromDecimal(demo.Author.Id);
             command.Parameters["@id_resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Resource.Id);
             command.Parameters["@id_owner"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Owner.Id);
@@ -313,8 +313,8 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@object"].Value = DbValueConverter.getDbValueFromString(demo.Object);
             command.Parameters["@responsible"].Value = DbValueConverter.getDbValueFromString(demo.Responsible);
             command.Parameters["@outgoings"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Outgoings);
-            // Status and model are always sent as integers, even at their default enum value. They
-            // are not optional filters the way the nullable fields are.
+            // Status and model are sent as their integer values; at NotSet (0) getDbValueFromInt
+            // sends a database null.
             command.Parameters["@status"].Value = DbValueConverter.getDbValueFromInt((int)demo.Status);
             command.Parameters["@model"].Value = DbValueConverter.getDbValueFromInt((int)demo.Model);
             command.Parameters["@emission"].Value = DbValueConverter.getDbValueFromDateTimeNullable(demo.Emission);
@@ -822,8 +822,8 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
 
             command.Parameters["@id"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
             command.Parameters["@measure"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Measure.Id);
-            // Type is cast to int here; on reads, the type column is loaded into GroupType.
-            command.Parameters["@type"].Value = DbValueConverter.getDbValueFromInt((int)demo.Type);
+            // Type is GroupType as an Int32; on reads, the type column is loaded into GroupType.
+            command.Parameters["@type"].Value = DbValueConverter.getDbValueFromInt(demo.Type);
             command.Parameters["@status"].Value = DbValueConverter.getDbValueFromInt((int)demo.Status);
 
             // Execute Command
@@ -926,9 +926,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@id"].Value = demo.Id;
 
             // Execute Command
-            int value = command.ExecuteNonQuery();
-
-            return value;
+            return command.ExecuteNonQuery();
         }
 
 
@@ -949,9 +947,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@id"].Value = demo.Id;
 
             // Execute Command
-            int value = command.ExecuteNonQuery();
-
-            return value;
+            return command.ExecuteNonQuery();
         }
 
 
@@ -976,9 +972,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             command.Parameters["@attachment"].Value = demo.Attachment.Id;
 
             // Execute Command
-            int value = command.ExecuteNonQuery();
-
-            return value;
+            return command.ExecuteNonQuery();
         }
 
 
@@ -1062,7 +1056,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
                 throw new InvalidCastException(GROUP_CAST_EXCEPTION_MSG);
             if (!(file is File))
                 throw new InvalidCastException(FILE_CAST_EXCEPTION_MSG);
-            return Load((Group)@group, (File)@file);
+            return Load((Group)group, (File)file);
         }
 
         /// <summary>
@@ -1212,8 +1206,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             // Measure holds only its id. Callers that need the parent instance overwrite it, as
             // the list methods do.
             group.Measure = new Measure() { Id = DbValueConverter.getDbValueToDecimalNullable(reader, "measure") };
-            // The type column fills GroupType, while Save writes from Type. Both must be kept in
-            // step by the caller when saving a loaded group.
+            // The type column fills GroupType; Save writes Type, which is GroupType as an Int32.
             group.GroupType = (AttachmentType)DbValueConverter.getDbValueToInt(reader, "type");
             group.Status = (AttachmentStatus)DbValueConverter.getDbValueToInt(reader, "status");
 

@@ -111,8 +111,8 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
 
             // The output value is unboxed straight to int, so the procedure must always assign
             // @isset. Any non-zero value counts as set, for example 2 gives true.
-            int resulti = (int)cmd.Parameters["@isset"].Value;
-            return (resulti != 0);
+            int isset = (int)cmd.Parameters["@isset"].Value;
+            return (isset != 0);
         }
 
         /// <summary>
@@ -156,8 +156,8 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             /* Input Params */
             cmd.Parameters.Add("@model", SqlDbType.Int);
 
-            // The model is sent as a plain int, with no nullable conversion, because an enum value
-            // always exists.
+            // The model is sent as its int value through getDbValueFromInt, which turns NotSet (0)
+            // into a database null.
             cmd.Parameters["@model"].Value = DbValueConverter.getDbValueFromInt((int) pr.Model);
 
             using SqlDataReader dr = cmd.ExecuteReader();
@@ -303,14 +303,14 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             cmd.Parameters["@valid_from"].Value = DbValueConverter.getDbValueFromDateTimeNullable(type.ValidFrom);
 
             using SqlDataReader dr = cmd.ExecuteReader();
-            List<MeasureType> owner = new List<MeasureType>();
+            List<MeasureType> types = new List<MeasureType>();
             while (dr.Read())
             {
                 MeasureType result = CompileMeasureTypeFromReader(dr, false);
-                owner.Add(result);
+                types.Add(result);
             }
             dr.Close();
-            return owner;
+            return types;
         }
 
         /// <summary>
@@ -427,12 +427,12 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
         /// <summary>
         /// lettura di un elemento
         /// </summary>
-        /// <param name="att">elemento da leggere</param>
+        /// <param name="element">elemento da leggere</param>
         /// <returns></returns>
-        public IElement LoadAll(IElement att)
+        public IElement LoadAll(IElement element)
         {
-            // Only att.Id is used; the rest of the element is ignored.
-            return GetType(new MeasureType() {Id = att.Id});
+            // Only element.Id is used; the rest of the element is ignored.
+            return GetType(new MeasureType() {Id = element.Id});
         }
 
         /// <summary>
@@ -518,16 +518,16 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
         /// <summary>
         /// salvataggio tipo misura
         /// </summary>
-        /// <param name="att">elemento da salvare</param>
+        /// <param name="element">elemento da salvare</param>
         /// <returns>elemento</returns>
-        public IElement Save(IElement att)
+        public IElement Save(IElement element)
         {
             // Only MeasureType is accepted. Unlike the owner Save, there is no empty check, so
             // every call reaches the database.
-            if (!(att is MeasureType))
+            if (!(element is MeasureType))
                 throw new InvalidCastException("this DAO need an instance of MeasureType to do this operations");
 
-            MeasureType type = (MeasureType)att;
+            MeasureType type = (MeasureType)element;
 
             SqlCommand cmd = new SqlCommand("SP_Adm_Msr_Type_REG", Db.getConnection(), Db.getTransaction());
             cmd.CommandType = CommandType.StoredProcedure;
@@ -560,9 +560,9 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
         /// <summary>
         /// Cancellazione dell'elemento specificato
         /// </summary>
-        /// <param name="att">elemento da cancellare</param>
+        /// <param name="element">elemento da cancellare</param>
         /// <returns></returns>
-        public int DeleteElement(IElement att)
+        public int DeleteElement(IElement element)
         {
             SqlCommand cmd = new SqlCommand("SP_Adm_Msr_Type_DEL", Db.getConnection(), Db.getTransaction());
             cmd.CommandType = CommandType.StoredProcedure;
@@ -572,7 +572,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
 
             // The Id is assigned raw rather than through the converter, so the value reaches the
             // command as it is.
-            cmd.Parameters["@id"].Value = att.Id;
+            cmd.Parameters["@id"].Value = element.Id;
 
             // Returns the rows-affected count reported by the procedure, which can be -1 if the
             // procedure turns off row counting.
@@ -582,9 +582,9 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
         /// <summary>
         /// Cancellazione del gruppo specificato
         /// </summary>
-        /// <param name="att">gruppo da cancellare</param>
+        /// <param name="group">gruppo da cancellare</param>
         /// <returns></returns>
-        public int DeleteGroup(IElementGroup att)
+        public int DeleteGroup(IElementGroup group)
         {
             SqlCommand cmd = new SqlCommand("SP_Adm_Msr_Owner_DEL", Db.getConnection(), Db.getTransaction());
             cmd.CommandType = CommandType.StoredProcedure;
@@ -594,7 +594,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
 
             // The Id is assigned raw here as well. Whether the owner's types are also deleted
             // depends on the procedure.
-            cmd.Parameters["@id"].Value = att.Id;
+            cmd.Parameters["@id"].Value = group.Id;
 
             return cmd.ExecuteNonQuery();
         }

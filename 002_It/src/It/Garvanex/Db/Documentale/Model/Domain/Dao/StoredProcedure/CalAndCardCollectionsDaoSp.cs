@@ -115,7 +115,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             // DBNull, and SqlClient treats it as a parameter with no value.
             command.Parameters["@id"].Value = c.Id;
 
-            return (decimal)command.ExecuteNonQuery();
+            return command.ExecuteNonQuery();
         }
 
         #endregion

@@ -169,7 +169,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
             // Set directly, so a null Id is not converted to DBNull.
             command.Parameters["@id"].Value = c.Id;
 
-            return (decimal)command.ExecuteNonQuery();
+            return command.ExecuteNonQuery();
         }
 
         #endregion

@@ -380,8 +380,8 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
 
                 while (reader.Read())
                 {
-                    PayAttachmentFile att = CompilePayAttachmentFileFromReader(reader, false);
-                    demo.Files.Add(att);
+                    PayAttachmentFile file = CompilePayAttachmentFileFromReader(reader, false);
+                    demo.Files.Add(file);
                 }
 
                 reader.Close();
@@ -589,7 +589,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure
 
             cmd.Parameters.Add("@Id", SqlDbType.Decimal);
 
-            // demo.Id is assigned without conversion, so a null Id sends a null parameter value.
+            // demo.Id is assigned without conversion; a null Id leaves @Id unsupplied (not DBNull).
             // The return value is the rows-affected count from ExecuteNonQuery.
             cmd.Parameters["@Id"].Value = demo.Id;
 

@@ -16,7 +16,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm{
     /// </summary>
     public class AdmTrnAttachmentDaoSp : BaseDaoSp, IAttachmentsDao, IAdmTrnAttachmentDao{
 
-        private int fu;
+        private int fatherType;
 
         private const string GROUP_CAST_EXCEPTION_MSG = "this dao pretend to use and instance of It.Garvanex.Db.Documentale.Model.Domain.Administrative.Transparent.Attachments.Group";
         private const string ATTACHMENT_CAST_EXCEPTION_MSG = "this dao pretend to use and instance of It.Garvanex.Db.Documentale.Model.Domain.Administrative.Transparent.Attachments.Attachment";
@@ -58,8 +58,8 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm{
         /// Restituisce il padre degli allegati definiti ad hoc per le pubblicazioni
         /// </summary>
         public int FatherType{
-            get { return fu; }
-            set { fu = value; }
+            get { return fatherType; }
+            set { fatherType = value; }
         }
 
         /// <summary>
@@ -248,8 +248,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm{
             c.Parameters.Add("@updated", System.Data.SqlDbType.DateTime);
             c.Parameters.Add("@status", System.Data.SqlDbType.Int);
             c.Parameters["@id"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Id);
-            // The group key comes from demo.Group, so an attachment being saved must carry a Group
-            // instance, not only IdGroup.
+            // The group key is demo.Group.Id, the same value as demo.IdGroup.
             c.Parameters["@group"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Group.Id);
             // Description goes as NVarChar with no declared size, so the length is taken from the
             // value.

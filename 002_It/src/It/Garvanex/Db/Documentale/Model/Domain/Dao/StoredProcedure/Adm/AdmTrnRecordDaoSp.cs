@@ -122,7 +122,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             cmd.CommandType = CommandType.StoredProcedure;
 
             cmd.Parameters.Add("@id", SqlDbType.Decimal);
-            cmd.Parameters["@id"].Value = (object)demo.Id;
+            cmd.Parameters["@id"].Value = demo.Id;
 
             // Execute
             return cmd.ExecuteNonQuery();

@@ -37,14 +37,14 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             
             
             
-                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_getAmbitoGARVANEX_LIST", (SqlConnection)Db.getConnection());
+                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_getAmbitoGARVANEX_LIST", Db.getConnection());
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
       
             
 
                 // The reader is opened on the shared connection. It must be closed before another
-                // command runs there, because the connection is not shown enabling multiple active
-                // result sets.
+                // command runs there, because the connection does not enable multiple active result
+                // sets.
                 using SqlDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
@@ -73,7 +73,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             
             
                 // Reads run on the shared connection without passing a transaction.
-                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_getCodiceNotUsed_LIST", (SqlConnection)Db.getConnection());
+                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_getCodiceNotUsed_LIST", Db.getConnection());
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
       
                 cmd.Parameters.Add("@resource", SqlDbType.Decimal);
@@ -109,7 +109,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             
                 // Each pivot field is a filter; a null field is passed through the converter
                 // rather than being left out.
-                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_Find_LIST", (SqlConnection)Db.getConnection());
+                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_Find_LIST", Db.getConnection());
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
       
                 cmd.Parameters.Add("@codice", SqlDbType.NVarChar);
@@ -156,7 +156,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             
             
             
-                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_Storico_LIST", (SqlConnection)Db.getConnection());
+                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_Storico_LIST", Db.getConnection());
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
       
                 cmd.Parameters.Add("@codice", SqlDbType.NVarChar);
@@ -195,7 +195,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             
             
             
-                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_VIS", (SqlConnection)Db.getConnection());
+                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_VIS", Db.getConnection());
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
       
                 cmd.Parameters.Add("@Codice", SqlDbType.NVarChar);
@@ -206,8 +206,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
 
                 using SqlDataReader reader = cmd.ExecuteReader();
 
-                // Only the first row is used, and null is returned when there are none, as the
-                // existing note says.
+                // Only the first row is used, and null is returned when there are none.
                 if (reader.Read())
                     req = CompileRequirement(reader);
                     
@@ -231,7 +230,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
                 // Writes run inside the connection manager's current transaction, so this save
                 // commits or rolls back with the other writes sharing it. Reads elsewhere in the
                 // class are built without a transaction.
-                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_FullWithHistory_REG", (SqlConnection)Db.getConnection(),(SqlTransaction)Db.getTransaction());
+                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_FullWithHistory_REG", Db.getConnection(),Db.getTransaction());
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
       
           
@@ -355,7 +354,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             
                 // Sends Id, code and flag so the procedure can find the obligation either way. It
                 // joins the current transaction like the other writes.
-                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_DisableEnable_UPD", (SqlConnection)Db.getConnection(),(SqlTransaction)Db.getTransaction());
+                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_DisableEnable_UPD", Db.getConnection(),Db.getTransaction());
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
       
           
@@ -396,7 +395,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
        
                 // Deletes the obligation by code together with its history, as the procedure name
                 // says, inside the current transaction.
-                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_byCodeWithHistory_DEL", (SqlConnection)Db.getConnection(),(SqlTransaction)Db.getTransaction());
+                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_byCodeWithHistory_DEL", Db.getConnection(),Db.getTransaction());
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
       
             
@@ -421,7 +420,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             
             
             
-                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_X_Resources_LIST", (SqlConnection)Db.getConnection());
+                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_X_Resources_LIST", Db.getConnection());
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
       
                 cmd.Parameters.Add("@resource", SqlDbType.Decimal);
@@ -431,7 +430,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
                             
                 // Resource and Requirement on the pivot must both be non-null, because both are
                 // dereferenced. Their inner values may be null.
-                cmd.Parameters["@resource"].Value = DbValueConverter.getDbValueFromDecimalNullable((decimal?)pivot.Resource.Id);
+                cmd.Parameters["@resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(pivot.Resource.Id);
                             
                                             
                 cmd.Parameters["@codice"].Value =  DbValueConverter.getDbValueFromString(pivot.Requirement.Codice);
@@ -468,14 +467,14 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             
             
             
-                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_X_Resources_Storico_LIST", (SqlConnection)Db.getConnection());
+                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_X_Resources_Storico_LIST", Db.getConnection());
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
       
                 cmd.Parameters.Add("@resource", SqlDbType.Decimal);
                 
                             
                 // Both the resource and code filters are required objects here as well.
-                cmd.Parameters["@resource"].Value = DbValueConverter.getDbValueFromDecimalNullable((decimal?)pivot.Resource.Id);
+                cmd.Parameters["@resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(pivot.Resource.Id);
                             
                                             
                 cmd.Parameters.Add("@codice", SqlDbType.NVarChar);
@@ -519,7 +518,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             
             
             
-                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_X_Resources_VIS", (SqlConnection)Db.getConnection());
+                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_X_Resources_VIS", Db.getConnection());
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
       
                 cmd.Parameters.Add("@resource", SqlDbType.Decimal);
@@ -527,7 +526,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
                 cmd.Parameters.Add("@codice", SqlDbType.NVarChar);
             
                             
-                cmd.Parameters["@resource"].Value = DbValueConverter.getDbValueFromDecimalNullable((decimal?)pivot.Resource.Id);
+                cmd.Parameters["@resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(pivot.Resource.Id);
                             
                                             
                 cmd.Parameters["@codice"].Value =  DbValueConverter.getDbValueFromString(pivot.Requirement.Codice);
@@ -557,7 +556,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
             {
             
             
-                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_X_Resources_REG", (SqlConnection)Db.getConnection(),(SqlTransaction)Db.getTransaction());
+                SqlCommand cmd = new SqlCommand("SP_AT_Obblighi_X_Resources_REG", Db.getConnection(),Db.getTransaction());
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
       
           
@@ -582,7 +581,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm
                             
                 // Resource and Requirement must both be non-null; the link is keyed by resource Id
                 // and obligation code, not by the obligation Id.
-                cmd.Parameters["@resource"].Value = DbValueConverter.getDbValueFromDecimalNullable((decimal?)pr.Resource.Id);
+                cmd.Parameters["@resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(pr.Resource.Id);
                             
                             
                 cmd.Parameters["@codice"].Value =  DbValueConverter.getDbValueFromString(pr.Requirement.Codice);

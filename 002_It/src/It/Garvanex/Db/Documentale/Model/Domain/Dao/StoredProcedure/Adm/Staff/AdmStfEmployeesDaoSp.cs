@@ -45,8 +45,8 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff 
 			cmd.Parameters["@id_resource"].Value = DbValueConverter.getDbValueFromDecimalNullable(demo.Record.Resource.Id);
 			
 			// The reader is closed before returning so the connection is free for the next
-			// command; the role and pay lists in LoadAll depend on this, since they reuse the same
-			// connection.
+			// command; the role and pay lists in LoadWithRnmAndRle depend on this, since they reuse
+			// the same connection.
 			using SqlDataReader reader = cmd.ExecuteReader();
 			Member demom = null;
 			if (reader.Read()) {
@@ -211,14 +211,14 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff 
 			cmd.Parameters["@status"].Value = DbValueConverter.getDbValueFromString(commaseparatedstatus);
 
 			using SqlDataReader reader = cmd.ExecuteReader();
-			List<RecordOfStaffMember> member = new List<RecordOfStaffMember>();
+			List<RecordOfStaffMember> records = new List<RecordOfStaffMember>();
 			while (reader.Read()) {
 				RecordOfStaffMember rcd = CompileRecordFromReader(reader, false);
-				member.Add(rcd);
+				records.Add(rcd);
 			}
 			reader.Close();
 
-			return member;
+			return records;
 		}
 
 		/// <summary>
@@ -244,14 +244,14 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff 
 			cmd.Parameters["@type"].Value = DbValueConverter.getDbValueFromString(commaseparatedtype);
 
 			using SqlDataReader reader = cmd.ExecuteReader();
-			List<RecordOfStaffMember> member = new List<RecordOfStaffMember>();
+			List<RecordOfStaffMember> records = new List<RecordOfStaffMember>();
 			while (reader.Read()) {
 				RecordOfStaffMember rcd = CompileRecordFromReader(reader, false);
-				member.Add(rcd);
+				records.Add(rcd);
 			}
 			reader.Close();
 
-			return member;
+			return records;
 		}
 
 		#region Common methods for attachment

@@ -117,8 +117,6 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.StoredProcedure.Adm.Staff
 			command.Parameters["@description"].Value = DbValueConverter.getDbValueFromString(dsc);
 			command.Parameters["@filter"].Value = DbValueConverter.getDbValueFromString(filter);
 
-			// The reader is only closed on the success path; an exception while reading leaves it
-			// open on the shared connection.
 			using SqlDataReader reader = command.ExecuteReader();
 
 			List<string> listDemo = new List<string>();
