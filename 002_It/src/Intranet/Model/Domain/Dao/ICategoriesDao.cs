@@ -28,8 +28,8 @@ namespace Intranet.Model.Domain.Dao
         List<Categoria> ListWithChilds(Resource resource, Module module);
         List<Categoria> ListWithChilds(User user, Resource resource, Module module);
         /// <summary>
-        /// This overload is chosen only when a decimal is passed; a string argument selects the
-        /// overload on the line above.
+        /// This overload is chosen only when a decimal is passed; a string argument selects
+        /// List(string denominazione).
         /// </summary>
         List<Categoria> List(decimal idGruppo);
         List<Categoria> List(Resource resource, Module module);

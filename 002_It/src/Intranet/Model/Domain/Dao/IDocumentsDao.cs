@@ -35,7 +35,7 @@ namespace Intranet.Model.Domain.Dao
         List<DocumentoZona> DelZonesOfDocument(List<DocumentoZona> docZon);
         List<ZonaGeografica> LoadZonesOfDocument(Documento doc);
         /// <summary>
-        /// Three overloads load document objects. One takes an existing relations list, and the
+        /// Four methods load document objects. One takes an existing relations list, and the
         /// WithLinks and WithFileLink variants take a relation id as a decimal.
         /// </summary>
         List<DocumentoObject> LoadObjectsInDocument(Documento doc);

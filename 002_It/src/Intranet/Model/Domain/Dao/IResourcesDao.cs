@@ -16,8 +16,8 @@ namespace Intranet.Model.Domain.Dao
 
         ListResources ListByUsername(User usr);
         /// <summary>
-        /// With onlyactive set to true, only active resources are requested; false requests all of
-        /// them.
+        /// With onlyactive set to true, only resources where the module is active are requested;
+        /// false requests all of them.
         /// </summary>
         List<Resource> ListByUsernameAndModule(User usr, Module mod, Boolean onlyactive);
 

@@ -42,8 +42,8 @@ namespace Intranet.Model.Domain.Dao
 
         List<User> ListByUsername(string username);
         /// <summary>
-        /// Paged search. startIndex and endIndex bound the page, and totalRecords always receives
-        /// the full match count through the out parameter.
+        /// Paged search. startIndex and endIndex bound the page, and totalRecords receives the full
+        /// match count from the page's first row, so it is 0 when the page is empty.
         /// </summary>
         List<User> FindAndList(User demo, int startIndex, int endIndex, out int totalRecords);
         List<User> SearchAndList(User demo, int startIndex, int endIndex, out int totalRecords);

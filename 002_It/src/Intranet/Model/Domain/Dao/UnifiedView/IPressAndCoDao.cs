@@ -28,7 +28,8 @@ namespace Intranet.Model.Domain.Dao.UnifiedView
         /// </summary>
         List<Documento> List(Documento doc, List<ZonaGeografica> uzone, List<Categoria> ucategorie, List<ZonaGeografica> rzone, List<Categoria> rcategorie);
         /// <summary>
-        /// Same filters as the listing above, but returns Provenienza items instead of documents.
+        /// Filters by doc's type and by the zones and categories, and returns Provenienza items that
+        /// carry only DataEmissione instead of documents.
         /// </summary>
         List<Provenienza> List(Documento doc, List<ZonaGeografica> zone, List<Categoria> categorie);
         List<DocumentoCategoria> SaveCategoriesOfDocument(List<DocumentoCategoria> listDocCat);

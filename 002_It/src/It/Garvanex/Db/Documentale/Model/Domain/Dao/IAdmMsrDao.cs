@@ -88,7 +88,8 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao
         File Load(Group g, File f);
 
         /// <summary>
-        /// Each LoadAll overload sits beside a Load overload for the same argument type.
+        /// The Attachment, Group and Measure LoadAll overloads each sit beside a Load overload for
+        /// the same argument type.
         /// </summary>
         Attachment LoadAll(Attachment demo);
 

@@ -5,7 +5,7 @@ using It.Garvanex.Db.Documentale.Model.Domain.Msg;
 namespace It.Garvanex.Db.Documentale.Model.Domain.Dao
 {
     /// <summary>
-    /// One feed per resource, saved and read back as a decimal outcome.
+    /// One feed per resource; Save returns the saved feed's id.
     /// </summary>
     public interface IFeedsDao
     {

@@ -31,7 +31,7 @@ namespace It.Garvanex.Db.Documentale.Model.Domain.Dao.Adm
         
         Requirement Save(Administrative.Transparent.Requirement pr);
         /// <summary>
-        /// Toggles the enabled flag and returns the updated requirement.
+        /// Sets the disabled flag to pr.Disabilitato and returns pr as passed.
         /// </summary>
         Requirement DisableEnable(Administrative.Transparent.Requirement pr);
         
